@@ -8,6 +8,7 @@ using Microsoft.Win32; // RegistryKey
 using System.Windows.Forms;
 using GalveVia.db.MR;
 using GalveVia.db;
+using ChinhDo.Transactions.FileManager;
 
 namespace GalveVia
 {

@@ -25,7 +25,6 @@ using System.ServiceProcess;
 using System.Diagnostics.Tracing;
 using System.Windows.Forms.VisualStyles;
 using System.Runtime.ExceptionServices;
-using ZalleVel;
 using Microsoft.VisualBasic;
 using Microsoft.CSharp;
 

@@ -145,5 +145,10 @@ namespace GalveVia
 
         }
 
+        /// <summary>
+        /// DB用インスタンス（現在メンバーなし）
+        /// </summary>
+        public class DB_Instance { }
+
     }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
-using System.Diagnostics.Eventing.Reader;
 using System.Data.OleDb;
 using static GalveVia.class_Developer_LorviDor;
 using static GalveVia.class_InformationGet;

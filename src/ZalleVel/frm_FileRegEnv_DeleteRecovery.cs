@@ -32,7 +32,7 @@ namespace ZalleVel {
     #region 初期化
     public frm_FileRegEnv_DeleteRecovery() {
       InitializeComponent();
-      this.Icon = Properties.Resources.JalleLio;
+      this.Icon = ValdaLor.class_Rsources.icon_jallelio;
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ namespace ZalleVel {
     private string t => DateTime.Now.ToString("[yyyy/MM/dd HH:mm:ss.fff]") + " ";
 
     private void frm_FileRegEnv_DeleteRecovery_Load(object sender, EventArgs e) {
-      this_ESC_Close(this);
+      class_From_Control_DefaultSettings.this_ESC_Close(this);
       Control_Resize_SizeLocation_Change F = new Control_Resize_SizeLocation_Change(this);
       F.Add_HW(this.txt_Result, 1);
     }

@@ -92,7 +92,7 @@ namespace GalveVia.forms
                 string str_Path = listb_source.cls_fiL_Items[__int].FullName;
                 if (System.IO.Directory.Exists(str_Path))
                 {
-                    foreach (string str_SubPath in Standard_LorviDorFunction.class_Standard_LorviDorFunction_Aggregate.strA_GetAllDirectories(str_Path, "*", false, true))
+                    foreach (string str_SubPath in GalveVia.class_Standard_LorviDorFunction_Aggregate.strA_GetAllDirectories(str_Path, "*", false, true))
                         if (System.IO.File.Exists(str_SubPath)
                          && lstE_CheckedItems.Contains(System.IO.Path.GetExtension(str_SubPath)))
                             lstSource.Add(str_SubPath);
@@ -109,7 +109,7 @@ namespace GalveVia.forms
 
 
             //デスクトップにフォルダ追加
-            string str_new_Path = Standard_LorviDorFunction.class_Standard_LorviDorFunction_Aggregate.p_str_GetPath_DeskTop;
+            string str_new_Path = GalveVia.class_Standard_LorviDorFunction_Aggregate.p_str_GetPath_DeskTop;
             // The folder name is appended with no separator, so the desktop path must already end
             // with one.
             str_new_Path += "CS_Comment_DELETE";
@@ -160,8 +160,8 @@ namespace GalveVia.forms
                 if (chk_Tab_To_Space.Checked)
                     str_Buf = str_Buf.Replace("\t", " ");
                 if (chk_DoubleSpaceDelete.Checked)
-                    str_Buf = Standard_LorviDorFunction.class_Standard_LorviDorFunction_Aggregate.str_ReplaceLoop(str_Buf, "  ", " ");
-                str_Buf = Standard_LorviDorFunction.class_Standard_LorviDorFunction_Aggregate.str_CS_PerfectComment_Delete(str_Buf, chk_CrLf_Delete.Checked, chk_Trim.Checked);
+                    str_Buf = GalveVia.class_Standard_LorviDorFunction_Aggregate.str_ReplaceLoop(str_Buf, "  ", " ");
+                str_Buf = GalveVia.class_Standard_LorviDorFunction_Aggregate.str_CS_PerfectComment_Delete(str_Buf, chk_CrLf_Delete.Checked, chk_Trim.Checked);
 
                 //代入
                 using (var sw = new StreamWriter(str_path, false, ecd_O))
@@ -175,13 +175,13 @@ namespace GalveVia.forms
             }
 
             //ログ記録
-            var str_logPath = Standard_LorviDorFunction.class_Standard_LorviDorFunction_Aggregate.str_ExePath(true) + "CS_Comment_DELETE_" + DateTime.Now.ToString("yyyyMMddHHmmssfffff.txt");
+            var str_logPath = GalveVia.class_Standard_LorviDorFunction_Aggregate.str_ExePath(true) + "CS_Comment_DELETE_" + DateTime.Now.ToString("yyyyMMddHHmmssfffff.txt");
             using (var sw = new StreamWriter(str_logPath, false, Encoding.GetEncoding(932)))
             {
                 sw.WriteLine("対象：" + lstSource.Count.ToString() + "件");
                 sw.Write(stb_Log);
             }
-            Standard_LorviDorFunction.class_Standard_LorviDorFunction_Aggregate.int_ProcessStart("notepad", Standard_LorviDorFunction.class_Standard_LorviDorFunction_Aggregate.str_DoubleQuart(str_logPath));
+            GalveVia.class_Standard_LorviDorFunction_Aggregate.int_ProcessStart("notepad", GalveVia.class_Standard_LorviDorFunction_Aggregate.str_DoubleQuart(str_logPath));
             // The log is deleted one second after the editor is started, so it survives only if
             // the editor has already read it.
             System.Threading.Thread.Sleep(1000);

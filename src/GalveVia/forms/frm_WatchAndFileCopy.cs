@@ -9,7 +9,6 @@ using System.Reflection.Emit;
 using System.Security;
 using System.Transactions;
 using System.Data.SqlClient;
-using System.Diagnostics.Eventing.Reader;
 using System.Dynamic;
 
 namespace GalveVia.forms

@@ -1,4 +1,3 @@
-using Standard_LorviDorFunction.Control_Miscellaneous;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
