@@ -20,6 +20,12 @@ namespace EvdaFen
             {
                 //■前提フォルダ作成(CLCONTRACTログのため)
                 string dir = class_Path_And_Name.Dir.CreateHardEDI();
+                Action<string> LOG = s => class_CLContract.LOG(dir + "WRAPPER.log", s);
+                if (dir == null)
+                {
+                    LOG("前提フォルダ作成失敗");
+                    return;
+                }
 
                 // CreateInstance fails with a COMException when this CLSID is not registered on
                 // the machine.
@@ -33,12 +39,6 @@ namespace EvdaFen
 
                 //■(CLCONTRACT本体が取得できない、取得してくれない項目)入力
                 //キャンセル電文が正常にパースされていない疑惑により、ログ採取
-                Action<string> LOG = s => class_CLContract.LOG(dir + "WRAPPER.log", s);
-                if (dir == null)
-                {
-                    LOG("前提フォルダ作成失敗");
-                    return;
-                }
 
                 Action<string, string> outfile = (s1, s2) =>
                 {

@@ -1,7 +1,7 @@
 namespace EvdaFen
 {
     using CLCONTRACTLib;
-    using ValdaLor.class_Path_And_Name;
+    using static ValdaLor.class_Path_And_Name;
     using GalveVia;
     using System;
     using System.IO;
@@ -22,16 +22,18 @@ namespace EvdaFen
             try
             {
                 string tempDir = Dir.CreateHardEDI();
+                Action<string> LOG = message => class_CLContract.LOG(tempDir + @"WRAPPER.log", message);
+                if (tempDir == null)
+                {
+                    LOG("前提フォルダ作成失敗");
+                    return;
+                }
                 CryptCtrl ctrl = (CryptCtrl)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("B334A80E-E2CC-11D5-9B41-00004C97C718")));
                 ctrl.Init(GetRegistory.JalleLio.InstallPath, tempDir, Dir.Etrade);
                 // The result is dynamic, so each getter below is bound at run time. If a getter
                 // does not exist or does not return a string, a binder exception is thrown and
                 // handled by the catch.
                 dynamic ci_info = ctrl.GetCIDataFromExpFile(Target);
-
-                Action<string> LOG = message => class_CLContract.LOG(tempDir + @"WRAPPER.log", message);
-                if (tempDir == null)
-                    LOG("前提フォルダ作成失敗");
 
                 Action<string, string> put = (name, this_value) =>
                 {

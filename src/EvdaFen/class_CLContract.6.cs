@@ -18,6 +18,14 @@ namespace EvdaFen
             try
             {
                 string tempDir = ValdaLor.class_Path_And_Name.Dir.CreateHardEDI();
+                Action<string> LOG = (message) => {
+                    class_CLContract.LOG(tempDir + "WRAPPER.log", message);
+                };
+                if (tempDir == null)
+                {
+                    LOG("前提フォルダ作成失敗");
+                    return;
+                }
 
                 CLCONTRACTLib.CryptCtrl vbObj = new CLCONTRACTLib.CryptCtrl();
 
@@ -32,16 +40,6 @@ namespace EvdaFen
                 dynamic retCI = vbObj.GetCIDataFromInterFile(Target);
 
                 //情報APIに連携
-
-                Action<string> LOG = (message) => {
-                    class_CLContract.LOG(tempDir + "WRAPPER.log", message);
-                };
-
-                if (tempDir == null)
-                {
-                    LOG("前提フォルダ作成失敗");
-                }
-
 
                 // The writer opens in append mode, so repeated runs add to the same per-field file
                 // rather than replacing it.

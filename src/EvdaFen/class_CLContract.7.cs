@@ -21,6 +21,12 @@ namespace EvdaFen
             try
             {
                 string tempDir = class_Path_And_Name.Dir.CreateHardEDI();
+                Action<string> LOG = (message) => class_CLContract.LOG(tempDir + "WRAPPER.log", message);
+                if (tempDir == null)
+                {
+                    LOG("前提フォルダ作成失敗");
+                    return;
+                }
                 // The component is created by its class ID, so it must be registered on the
                 // machine; if not, the exception is only written to the console.
                 CLCONTRACTLib.CryptCtrl cryptCtrl = (CLCONTRACTLib.CryptCtrl)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("B334A80E-E2CC-11D5-9B41-00004C97C718")));
@@ -30,15 +36,6 @@ namespace EvdaFen
                     class_Path_And_Name.Dir.Etrade);
                 dynamic info = cryptCtrl.GetCIDataFromClearFile(Target);
                 dynamic result = cryptCtrl.ExportData(Target, "2017-02-02", "2017-02-03", "hoge1@sample.example", "hoge2@sample.example");
-
-                Action<string> LOG = (message) => class_CLContract.LOG(tempDir + "WRAPPER.log", message);
-                // This check runs after the component has already used tempDir, so a null folder
-                // is only reported here, not prevented.
-                if (tempDir == null)
-                {
-                    LOG("前提フォルダ作成失敗");
-                    return;
-                }
                 Action<string, string> f = (s1, s2) =>
                 {
                     LOG(" *** " + s1 + " ***\r\n" + s2);

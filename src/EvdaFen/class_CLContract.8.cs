@@ -3,11 +3,7 @@ using System.Runtime.ExceptionServices;
 using System.IO;
 using System.Text;
 
-using GalveVia.class_Developer_LorviDor;
-
-using EvdaFen.class_CLContract_Top;
-
-using cmNavi = EvdaFen.class_CLContract_Top.class_CLContract_Constant;
+using GalveVia;
 
 namespace EvdaFen
 {

@@ -1,18 +1,15 @@
 using System;
 using System.IO;
 using System.Text;
-using LNData;
-using ValdaLor.ExtendedMethod;
-using ValdaLor.class_Path_And_Name;
+using static ValdaLor.class_Path_And_Name;
 using ValdaLor;
-using System.ServiceProcess;
 using CLCONTRACTLib;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using System.Reflection;
 
 namespace EvdaFen {
-    public static class class_CLContract {
+    public static partial class class_CLContract {
         private delegate void CryptCtrlMethod();
 
         /// <summary>
@@ -24,15 +21,13 @@ namespace EvdaFen {
             try {
                 ccm.Invoke();
                 return true;
-            } catch (System.AccessViolationException ex) {
+            } catch (System.Exception ex) {
                 System.Console.WriteLine("Exception! ({0})", ex.HResult);
                 System.Console.WriteLine(
                     " *** ERROR:{0} ***", ccm.GetMethodInfo().Name);
                 System.Console.WriteLine(ex.Message);
                 System.Console.WriteLine(ex.StackTrace);
                 return false;
-            } catch (System.Exception) {
-                return true;
             }
         }
         public static void GetHeader(string _2nd) {
