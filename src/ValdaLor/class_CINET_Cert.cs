@@ -766,7 +766,7 @@ namespace ValdaLor
 				this.MinimumSize = this.Size;
 				this.MaximumSize = this.Size;
 
-				frm_Main.SubForm_CenterPosition(this);
+				class_From_Control_DefaultSettings.SubForm_CenterPosition(frm_Main, this);
 			}
 
 			private void frm_Cert_PW_Imput_Shown(object sender, EventArgs e)
