@@ -151,6 +151,7 @@ namespace ValdaLor
                 return false;
             }
 
+            Init_SQL();
             p_str_SQL = "insert into t_db_log";
             p_str_SQL = "  ( updated_by, instruction, table_name )";
             p_str_SQL = "output";
