@@ -449,9 +449,9 @@ namespace GalveVia
 
         /// <summary>
         /// コマンドを ComSpec（無ければ cmd.exe）の /c で実行。
-        /// bol_Wait なら終了を待って標準出力を返す。待たない場合は ""
+        /// 終了を待ち、bol_Output なら標準出力を返す。それ以外は ""
         /// </summary>
-        public static string str_CommandExecute(string str_Command, bool bol_Wait, ProcessWindowStyle pws_Style)
+        public static string str_CommandExecute(string str_Command, bool bol_Output, ProcessWindowStyle pws_Style)
         {
             if (bol_Unix) str_Command = str_UnixQuote(str_Command);
             var psi = new ProcessStartInfo(class_InformationGet.p_str_Get_CommandPath ?? "cmd.exe", "/c " + str_Command)
@@ -459,12 +459,11 @@ namespace GalveVia
                 UseShellExecute = false,
                 WindowStyle = pws_Style,
                 CreateNoWindow = pws_Style == ProcessWindowStyle.Hidden,
-                RedirectStandardOutput = bol_Wait,
+                RedirectStandardOutput = bol_Output,
             };
             using (var p = Process.Start(psi))
             {
-                if (!bol_Wait) return "";
-                var str = p.StandardOutput.ReadToEnd();
+                var str = bol_Output ? p.StandardOutput.ReadToEnd() : "";
                 p.WaitForExit();
                 return str;
             }
