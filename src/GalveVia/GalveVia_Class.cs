@@ -248,8 +248,14 @@ namespace GalveVia
         struct_ProcessBasicInfo o_ProcessBasicInfo = new struct_ProcessBasicInfo();
         o_ProcessBasicInfo.pro_Element = pro_Element;
         o_ProcessBasicInfo.int_PID = pro_Element.Id;
-        o_ProcessBasicInfo.str_MainWindowTitle = pro_Element.MainWindowTitle;
-        o_ProcessBasicInfo.str_ProcessName = pro_Element.ProcessName;
+        // A process that ended after the listing throws here and is left out.
+        try
+        {
+          o_ProcessBasicInfo.str_MainWindowTitle = pro_Element.MainWindowTitle;
+          o_ProcessBasicInfo.str_ProcessName = pro_Element.ProcessName;
+          o_ProcessBasicInfo.lng_WorkingSet64 = pro_Element.WorkingSet64;
+        }
+        catch (InvalidOperationException) { continue; }
         // MainModule and TotalProcessorTime throw for processes this one may not inspect. Those
         // fields then stay null or zero, and the entry is still added.
         try
@@ -533,9 +539,11 @@ namespace GalveVia
       { oXD.Load(str_XmlPath); }
       catch { return str_DefaultValue; }
       // When several elements share the name, the last one wins. A missing applicationSettings
-      // section or settings group makes the indexer return null.
-      foreach (XmlElement item in oXD.DocumentElement["applicationSettings"][str_Assembly + "." + str_SettingName])
-        if (item.GetAttribute("name") == Variable) str_Return = item["value"].InnerXml;
+      // section or settings group falls back to the default as well.
+      var xe_Settings = oXD.DocumentElement["applicationSettings"]?[str_Assembly + "." + str_SettingName];
+      if (xe_Settings == null) return str_DefaultValue;
+      foreach (XmlElement item in xe_Settings)
+        if (item.GetAttribute("name") == Variable) str_Return = item["value"].InnerText;
       if (str_Return == null) return str_DefaultValue;
       return str_Return;
     }

@@ -433,6 +433,8 @@ namespace GalveVia
                             str_Recv_Result = str_nws_Recv(nStream, true);
 
                             struct_Recv_POP3 struct_ReadMail = default(struct_Recv_POP3);
+                            // Lines the server dot-stuffed ("..x") get their first dot back.
+                            str_Recv_Result = str_Recv_Result.Replace("\r\n..", "\r\n.");
                             // 5 is the length of the "\r\n.\r\n" terminator that ends every
                             // multi-line reply. The text starts after the first CRLF, which ends
                             // the +OK status line.
@@ -440,17 +442,23 @@ namespace GalveVia
                                                                                 class_Standard_LorviDorFunction_Aggregate.Mid(
                                                                                     str_Recv_Result,
                                                                                     str_Recv_Result.IndexOf("\r\n") + 3), 5);
+                            // The body follows the first empty line.
+                            int int_Body = struct_ReadMail.str_FullText.IndexOf("\r\n\r\n");
+                            struct_ReadMail.str_Content           = int_Body == -1 ? "" : struct_ReadMail.str_FullText.Substring(int_Body + 4);
                             // The two delimiters are the end of the status line and the first
                             // empty line, which separates header from body.
                             struct_ReadMail.str_Header            = class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Recv_Result, "\r\n", "\r\n\r\n");
                             struct_ReadMail.lng_Size              = class_Standard_LorviDorFunction_Aggregate.LengthB(str_Recv_Result);
-                            struct_ReadMail.str_From              = class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Recv_Result, "From: "       , "\r\n");
-                            struct_ReadMail.str_To                = class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Recv_Result, "To: "         , "\r\n");
+                            // Fields are looked up at the start of a header line only (so "To: "
+                            // inside "Delivered-To: " does not match), with folded lines unfolded.
+                            string str_Head = "\r\n" + Regex.Replace(struct_ReadMail.str_Header, "\r\n(?=[ \t])", "") + "\r\n";
+                            struct_ReadMail.str_From              = class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Head, "\r\nFrom: "       , "\r\n");
+                            struct_ReadMail.str_To                = class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Head, "\r\nTo: "         , "\r\n");
                             // Only Subject goes through the encoded-word decoder. From and To are
                             // kept exactly as received.
-                            struct_ReadMail.str_Subject           = str_DecodeEncodedWordValue(class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Recv_Result, "Subject: ", "\r\n"));
-                            struct_ReadMail.str_MIME              = class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Recv_Result, "MIME-Version: ", "\r\n");
-                            struct_ReadMail.dtt_Date              = class_Standard_LorviDorFunction_Aggregate.dtt_Parse(class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Recv_Result, "Date: "        , "\r\n"));
+                            struct_ReadMail.str_Subject           = str_DecodeEncodedWordValue(class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Head, "\r\nSubject: ", "\r\n"));
+                            struct_ReadMail.str_MIME              = class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Head, "\r\nMIME-Version: ", "\r\n");
+                            struct_ReadMail.dtt_Date              = class_Standard_LorviDorFunction_Aggregate.dtt_Parse(class_Standard_LorviDorFunction_Aggregate.str_Pinch(str_Head, "\r\nDate: "        , "\r\n"));
 
                             p_MailList.Add(struct_ReadMail);
 
@@ -546,11 +554,12 @@ namespace GalveVia
                     // Replies are decoded whole on every pass, so a multi-byte sequence split
                     // across two reads is decoded once all its bytes have arrived. Reading stops
                     // only when nothing more is pending. A single-line reply must also end with
-                    // CRLF, and a multi-line reply must end with the "\r\n.\r\n" terminator.
+                    // CRLF, and a multi-line reply must end with the "\r\n.\r\n" terminator; an
+                    // "-ERR" reply to a multi-line command is a single line.
                     if (nws_Target.DataAvailable == false &&
                         ((bol_MultiLine && !recv_Result.StartsWith("-ERR")) ||
                          recv_Result.EndsWith("\r\n")))
-                         bol_loop = (bol_MultiLine && !recv_Result.EndsWith("\r\n.\r\n"));
+                         bol_loop = (bol_MultiLine && !recv_Result.StartsWith("-ERR") && !recv_Result.EndsWith("\r\n.\r\n"));
                     else             bol_loop = true;
                 } while (bol_loop);
             }
@@ -1022,7 +1031,7 @@ namespace GalveVia
                     sb.Append("Content-Type: text/plain; charset=" + this.encoding.BodyName + "\r\n");
                     sb.Append("Content-Language: ja\r\n");
                     //行頭の"."は".."に置き換える
-                    sb.Append("\r\n").Append(this.p_str_Body.Replace("\r\n.\r\n", "\r\n..\r\n"));
+                    sb.Append("\r\n").Append(Regex.Replace(this.p_str_Body, "(?m)^\\.", ".."));
 
                     // 終端
                     sb.Append("\r\n.");
@@ -1213,14 +1222,17 @@ namespace GalveVia
             Regex regex_EncodedWord = new Regex("=\\?(?<charset>.*?)\\?(?<encoding>[qQbB])\\?(?<value>.*?)\\?=");
             string str_Rest   = mimeString;
             string str_Result = string.Empty;
+            bool bol_AfterWord = false;
             // An empty input returns an empty string. A null input throws on Length.
             while (str_Rest.Length > 0)
             {
                 Match match_Word = regex_EncodedWord.Match(str_Rest);
                 if (match_Word.Success)
                 {
-                    //エンコード部分より前はそのまま
-                    str_Result += str_Rest.Substring(0, match_Word.Index);
+                    //エンコード部分より前はそのまま（エンコード部分どうしの間の空白は捨てる）
+                    string str_Before = str_Rest.Substring(0, match_Word.Index);
+                    if (!bol_AfterWord || str_Before.Trim().Length != 0) str_Result += str_Before;
+                    bol_AfterWord = true;
                     string str_Charset  = match_Word.Groups["charset"].Value;
                     string str_Encoding = match_Word.Groups["encoding"].Value.ToUpper();
                     string str_Value    = match_Word.Groups["value"].Value;
@@ -1235,15 +1247,13 @@ namespace GalveVia
                     else if (str_Encoding.Equals("Q"))
                     {
                         //Quoted-Printable
+                        // In Q encoding an underscore stands for a space. Each =XX is one byte;
+                        // the bytes of the word are decoded together, since one character may
+                        // take several of them.
                         Regex regex_Hex = new Regex("(\\=([0-9A-F][0-9A-F]))", RegexOptions.IgnoreCase);
-                        str_Result += regex_Hex.Replace(str_Value, new MatchEvaluator((Match match_Hex) =>
-                        {
-                            byte[] byteA_Char = new byte[1];
-                            byteA_Char[0] = Convert.ToByte(Convert.ToInt32(match_Hex.Groups[2].Value, 16));
-                            return Encoding.GetEncoding(str_Charset).GetString(byteA_Char);
-                        }));
-                        // In Q encoding an underscore stands for a space.
-                        str_Result = str_Result.Replace('_', ' ');
+                        string str_Bytes = regex_Hex.Replace(str_Value.Replace('_', ' '), new MatchEvaluator((Match match_Hex) =>
+                            ((char)Convert.ToInt32(match_Hex.Groups[2].Value, 16)).ToString()));
+                        str_Result += Encoding.GetEncoding(str_Charset).GetString(Encoding.GetEncoding(28591).GetBytes(str_Bytes));
                     }
                     else
                     {
@@ -1251,7 +1261,7 @@ namespace GalveVia
                         break;
                     }
                     // Decoding resumes right after the encoded word. Text between words is copied
-                    // as it stands on the next pass.
+                    // on the next pass unless it is only blanks.
                     str_Rest = str_Rest.Substring(match_Word.Index + match_Word.Length);
                 }
                 else

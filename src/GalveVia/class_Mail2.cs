@@ -53,6 +53,7 @@ namespace GalveVia
             var regex = new Regex(@"=\?(?<charset>.*?)\?(?<encoding>[qQbB])\?(?<value>.*?)\?=");
             string value = mimeString;
             string decodedString = string.Empty;
+            bool afterWord = false;
 
             while (value.Length > 0)
             {
@@ -68,8 +69,9 @@ namespace GalveVia
                 }
                 else
                 {
-                    //	パターンより前の部分を変数に保持しておく
-                    decodedString += value.Substring(0, m.Index);
+                    //	パターンより前の部分を変数に保持しておく（エンコード部分どうしの間の空白は捨てる）
+                    if (!afterWord || value.Substring(0, m.Index).Trim().Length != 0) decodedString += value.Substring(0, m.Index);
+                    afterWord = true;
                 }
 
                 //	文字コード名
@@ -93,16 +95,14 @@ namespace GalveVia
                 {
                     var qRegex = new Regex("(\\=([0-9A-F][0-9A-F]))", RegexOptions.IgnoreCase);
 
-                    decodedString += qRegex.Replace(encodedWord, delegate(Match m2)
+                    //	SPのエンコードは"_"が使われている
+                    string bytes = qRegex.Replace(encodedWord.Replace('_', ' '), delegate(Match m2)
                     {
                         string v = m2.Groups[2].Value;									//	2文字の16進数
-                        int i = System.Convert.ToInt32(v, 16);							//	整数値に変換
-                        byte[] qBuf = { System.Convert.ToByte(i) };						//	byte配列に変換
-                        return Encoding.GetEncoding(charset).GetString(qBuf);			//	文字コードに変換し, 文字列に戻す
+                        return ((char)System.Convert.ToInt32(v, 16)).ToString();		//	1バイトを1文字に
                     });
-
-                    //	SPのエンコードは"_"が使われている
-                    decodedString = decodedString.Replace('_', ' ');
+                    //	バイト列にまとめてから文字コードに変換し, 文字列に戻す（1文字が複数バイトのため）
+                    decodedString += Encoding.GetEncoding(charset).GetString(Encoding.GetEncoding(28591).GetBytes(bytes));
                 }
                 else
                 {
@@ -220,7 +220,7 @@ namespace GalveVia
             for (int i = 1; i <= mail_count; i++)
             {
                 fn_nws_Send(nws_Temp, "RETR " + i.ToString());
-                string full_text = str_nws_Recv(nws_Temp, true);
+                string full_text = str_nws_Recv(nws_Temp, true).Replace("\r\n..", "\r\n.");
                 string body_text = full_text.Substring(full_text.IndexOf("\r\n") + 2);
                 body_text = class_Standard_LorviDorFunction_Aggregate.Right_Delete(body_text, 5);
                 SetMailRow(i, body_text);
@@ -264,7 +264,7 @@ namespace GalveVia
             for (int i = 1; i <= mail_count; i++)
             {
                 fn_nws_Send(nws_Temp, "RETR " + i.ToString());
-                string full_text = str_nws_Recv(nws_Temp, true);
+                string full_text = str_nws_Recv(nws_Temp, true).Replace("\r\n..", "\r\n.");
                 string body_text = full_text.Substring(full_text.IndexOf("\r\n") + 2);
                 body_text = class_Standard_LorviDorFunction_Aggregate.Right_Delete(body_text, 5);
                 SetMailRow(i, body_text, true);
@@ -289,8 +289,6 @@ namespace GalveVia
             {
                 new_Mail_Row.full_text = full_text;
                 new_Mail_Row.content = header_INT == -1 ? "" : full_text.Substring(full_text.IndexOf("\r\n\r\n") + 4);
-                if (header_INT != -1)
-                    new_Mail_Row.content = class_Standard_LorviDorFunction_Aggregate.Right_Delete(new_Mail_Row.content, 5);
             }
             string header = header_INT == -1 ? full_text : full_text.Substring(0, header_INT);
             string[] headerA = class_Standard_LorviDorFunction_Aggregate.strA_GetLine(header);
@@ -313,7 +311,7 @@ namespace GalveVia
                     if (subject)
                     {
                         if (button.IndexOf(" =") == 0 || button.IndexOf("\t=") == 0 || (button.IndexOf(" ") == 0 && button.IndexOf(": ") == -1))
-                            new_Mail_Row.subject += str_DecodeEncodedWordValue(button.Substring(1));
+                            new_Mail_Row.subject += str_DecodeEncodedWordValue(button.Substring(button.IndexOf("=?") == 1 ? 1 : 0));
                         else
                             subject = false;
                     }
@@ -332,7 +330,7 @@ namespace GalveVia
                     if (from)
                     {
                         if (button.IndexOf(" =") == 0 || (button.IndexOf(" ") == 0 && button.IndexOf(": ") == -1))
-                            new_Mail_Row.from += str_DecodeEncodedWordValue(button.Substring(1));
+                            new_Mail_Row.from += str_DecodeEncodedWordValue(button.Substring(button.IndexOf("=?") == 1 ? 1 : 0));
                         else
                             from = false;
                     }
@@ -351,7 +349,7 @@ namespace GalveVia
                     if (to)
                     {
                         if (button.IndexOf(" =") == 0 || (button.IndexOf(" ") == 0 && button.IndexOf(": ") == -1))
-                            new_Mail_Row.to += str_DecodeEncodedWordValue(button.Substring(1));
+                            new_Mail_Row.to += str_DecodeEncodedWordValue(button.Substring(button.IndexOf("=?") == 1 ? 1 : 0));
                         else
                             to = false;
                     }
@@ -407,7 +405,7 @@ namespace GalveVia
                     if (!nws_Target.DataAvailable)
                     {
                         if ((bol_MultiLine && !str_Get.StartsWith("-ERR")) || str_Get.EndsWith("\r\n"))
-                            if (bol_MultiLine && (!(str_Get.EndsWith("\r\n.\r\n"))))
+                            if (bol_MultiLine && !str_Get.StartsWith("-ERR") && (!(str_Get.EndsWith("\r\n.\r\n"))))
                                 continue;
                             else
                                 break;
@@ -562,7 +560,7 @@ namespace GalveVia
                     strB_Data.Append("Content-Transfer-Encoding: 7bit\r\n");
                     strB_Data.Append("Content-Type: text/plain; charset=" + _encoding.BodyName + "\r\n");
                     strB_Data.Append("Content-Language: ja\r\n");
-                    strB_Data.Append("\r\n").Append(p_str_Body.Replace("\r\n.\r\n", "\r\n..\r\n"));
+                    strB_Data.Append("\r\n").Append(Regex.Replace(p_str_Body, "(?m)^\\.", ".."));
                     strB_Data.Append("\r\n.");
                     fn_Send_And_Recv(strB_Data.ToString());
                     if (p_int_ReceivedCode != 250)
