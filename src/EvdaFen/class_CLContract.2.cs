@@ -64,7 +64,7 @@ namespace EvdaFen
                 outfile("get_sender", dest.get_sender());
                 outfile("get_receiver", dest.get_receiver());
                 outfile("get_tecfolder", dest.get_tecfolder());
-                outfile("get_clearfile ", dest.get_clearfile());
+                outfile("get_clearfile", dest.get_clearfile());
 
                 // Terminate must come after every get_ call, because it releases the parsed
                 // result; its return value is logged like the fields.

@@ -64,7 +64,7 @@ namespace EvdaFen
                     put("get_sender", ci_info.get_sender());
                     put("get_receiver", ci_info.get_receiver());
                     put("get_tecfolder", ci_info.get_tecfolder());
-                    put("get_clearfile ", ci_info.get_clearfile());
+                    put("get_clearfile", ci_info.get_clearfile());
 
 
                     // Called after every getter, so that all items are read before the component

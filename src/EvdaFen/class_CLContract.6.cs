@@ -83,7 +83,7 @@ namespace EvdaFen
 
                 info_stub("get_tecfolder", retCI.get_tecfolder());
 
-                info_stub("get_clearfile ", retCI.get_clearfile());
+                info_stub("get_clearfile", retCI.get_clearfile());
 
                 // Terminate is called last because every getter above reads from the same object;
                 // its return value is logged like the others.

@@ -55,7 +55,7 @@ namespace EvdaFen
                 Savecip("get_sender", CIData.get_sender());
                 Savecip("get_receiver", CIData.get_receiver());
                 Savecip("get_tecfolder", CIData.get_tecfolder());
-                Savecip("get_clearfile ", CIData.get_clearfile());
+                Savecip("get_clearfile", CIData.get_clearfile());
                 // Terminate is called last because it shuts the wrapper down after every value has
                 // been read.
                 Savecip("Terminate", CIData.Terminate());
