@@ -118,7 +118,7 @@ namespace GalveVia
                 byte[] byteA_Ret = new byte[1024];
                 // A null section lists all section names; a section with a null key lists that
                 // section's keys. A list longer than the 1024-byte buffer is cut short.
-                uint uint_Ret = GetPrivateProfileStringByByteArray(str_Section, null, "default", byteA_Ret, (uint)byteA_Ret.Length, p_str_ini_FullPath);
+                uint uint_Ret = GetPrivateProfileStringByByteArray(str_Section, null, "", byteA_Ret, (uint)byteA_Ret.Length, p_str_ini_FullPath);
                 // The API ends the list with an extra NUL and does not count it, so dropping the
                 // last counted char leaves "A\0B" to split. Example: sections A and B give
                 // "A\0B\0\0" and a return of 4. A return of 0 (no sections, no keys or no file)
@@ -371,8 +371,8 @@ namespace GalveVia
         {
             //マージ先のDataTable
             System.Data.DataTable dttb_Base_ini = dttb_Create_iniTable(strA_GetIniContent(str_Base_ini, eBase));
-            //マージ対象のDataTable
-            System.Data.DataTable dttb_Tag_ini = dttb_Create_iniTable(strA_GetIniContent(str_Target_ini, eTarget));
+            //マージ対象のDataTable（まだ無いファイルは空として扱い、下で作成する）
+            System.Data.DataTable dttb_Tag_ini = dttb_Create_iniTable(eTarget == e_ArgsType.FilePath && !File.Exists(str_Target_ini) ? null : strA_GetIniContent(str_Target_ini, eTarget));
 
             //マージ対象のRow数ループ
             for (int i = 0; i < dttb_Base_ini.Rows.Count; i++)
