@@ -50,12 +50,15 @@ namespace ZalleVel {
       // Without the install path no step runs and logDir stays unset.
       if (string.IsNullOrWhiteSpace(class_Path_And_Name.GetRegistory.JalleLio.InstallPath)) {
         strb.AppendLine("{0}JalleLioレジストリが存在しません。全ての処理を中断します。", t);
+        txt_Result.Text = strb.ToString();
       } else {
         // A new timestamped folder per run, so earlier logs and backups are never overwritten.
         logDir = class_Path_And_Name.Dir.logs + this.Text + @"\" + DateTime.Now.ToString("yyyyMMdd_HHmmss");
         // The confirmation prompt appears only when bolC_ExecuteOkCancel is true; otherwise the
         // run starts at once.
         if (execute_type.Default.bolC_ExecuteOkCancel == false || bol_MsgBox_OKCancel_Q(this.Text + " 処理を開始します。", null, MessageBoxIcon.Question) == true) {
+          // logDir must exist before the steps' dir/tree redirection, reg save and the log writer use it.
+          bol_CreateDirectory(logDir, true);
           strb.AppendLine("{0}★管理者権限：{1}", t, p_bol_Admin);
           strb.AppendLine();
 
@@ -125,9 +128,6 @@ namespace ZalleVel {
     /// ファイル削除処理開始
     /// </summary>
     private void fn_FileDelete() {
-      // logDir must exist before the dir/tree redirection writes into it.
-      bol_CreateDirectory(logDir, true);
-
       #region Navi_SecureWare
       // Sibling of the install folder, e.g. C:\JalleLio gives C:\JalleLio_SecureWare.
       string dirNavi_SecureWare = @class_Path_And_Name.GetRegistory.JalleLio.InstallPath + "_SecureWare";
@@ -240,7 +240,7 @@ namespace ZalleVel {
           #endregion 不存在
         }
       } catch (Exception ex) {
-        strb.AppendLine("{0}Error!電子入札対応システム情報の確認中にエラーが発生しました。", t, ex.Message);
+        strb.AppendLine("{0}Error!電子入札対応システム情報の確認中にエラーが発生しました。{1}", t, ex.Message);
       }
       strb.AppendLine();
       #endregion 電子入札対応システムがあるか
@@ -250,9 +250,9 @@ namespace ZalleVel {
         strb.AppendLine("{0}【レジストリの確認/復元処理開始】", t);
         strb.AppendLine("{0}電子入札対応システムが存在する為レジストリを復元します。", t);
         if (bolNec_SWPEBEUT == true) {
-          // Trailing backslashes are trimmed and case ignored, so C:\Program Files\NEC\SWPEBEUT\
-          // equals the default.
-          if (class_Path_And_Name.GetRegistory.SecureWare.installdir.Trim(new char[] { '\\' }).ToLower().Trim() == nec_SWPEBEUT.ToLower().Trim()) {
+          // Trailing separators are trimmed (InstallPath-style reads end in '/' under Mono) and case
+          // ignored, so C:\Program Files\NEC\SWPEBEUT\ equals the default.
+          if (class_Path_And_Name.GetRegistory.SecureWare.installdir.Trim(new char[] { '\\', '/' }).ToLower().Trim() == nec_SWPEBEUT.ToLower().Trim()) {
             strb.AppendLine("{0}installdirは既にNECデフォルト値です。", t);
           } else {
             //レジストリの値ではなく、現状でのPath判定
@@ -344,9 +344,9 @@ namespace ZalleVel {
 
     private void txt_Result_MouseDoubleClick(object sender, MouseEventArgs e) {
       TopMost = false;
-      // Opens the log folder of this run in Explorer; TopMost is dropped first so the window can
-      // come to the front.
-      System.Diagnostics.Process.Start(logDir);
+      // Opens the log folder of this run in Explorer (xdg-open under Mono); TopMost is dropped first so
+      // the window can come to the front. Without a log folder the failure is only written to the console.
+      int_ProcessStart(logDir, null);
     }
     #endregion 初期化
   }

@@ -6,14 +6,17 @@
 #   reg save <HKLM key> "<file>"    writes the key tree of Mono's registry ($MONO_REGISTRY_PATH, else
 #                                   /etc/mono/registry; HKLM lives in <root>/LocalMachine/<key path in
 #                                   lower case>/values.xml) as .reg-style text; exit 1, nothing written,
-#                                   when the key is absent
-# `>` / `>>` redirect standard output. Paths may be Windows paths: `\` becomes `/` and a drive letter
-# is dropped, as MONO_IOMAP=all does. Output is UTF-8 text. Use: export ComSpec=<repo>/stubs/cmd/cmd.py
+#                                   when the key is absent or the user is not root (Windows: not admin)
+# `>` / `>>` redirect standard output. A path is found as Mono 6.8 finds it: as written when that exists
+# (Mono keeps a relative `C:\…` as one name in the working folder), else `\` becomes `/` (MONO_IOMAP=all)
+# and a drive letter is dropped. Output is UTF-8 text. Use: export ComSpec=<repo>/stubs/cmd/cmd.py
 import os, re, sys, time, shutil, base64, struct
 import xml.etree.ElementTree as ET
 
 
 def unix(p):
+    if os.path.exists(p):
+        return p
     p = p.replace('\\', '/')
     return p[2:] if re.match(r'[A-Za-z]:', p) else p
 
@@ -22,18 +25,22 @@ def stamp(path):
     return time.strftime('%Y/%m/%d  %H:%M', time.localtime(os.stat(path).st_mtime))
 
 
+def switch(a):
+    # /s, /f, /a:d … are switches; a Unix path such as /tmp/x is not
+    return re.fullmatch(r'/[A-Za-z?](:.*)?', a) is not None
+
+
 def dir_cmd(args, out):
-    paths = [a for a in args if not a.startswith('/')] or ['.']
+    paths = [a for a in args if not switch(a)] or ['.']
     recursive = any(a.lower() == '/s' for a in args)
     root = paths[0]
     if not os.path.exists(unix(root)):
         print('File Not Found', file=sys.stderr)
         return 1
     files = dirs = size = 0
-    todo = [root.rstrip('\\/') or root]
+    todo = [(root.rstrip('\\/') or root, unix(root))]
     while todo:
-        shown = todo.pop(0)
-        real = unix(shown)
+        shown, real = todo.pop(0)
         names = sorted(os.listdir(real), key=str.lower)
         subs = [n for n in names if os.path.isdir(os.path.join(real, n))]
         out.write(' Directory of %s\n\n' % shown)
@@ -50,7 +57,7 @@ def dir_cmd(args, out):
         out.write('%16d File(s) %14s bytes\n\n' % (n, '{:,}'.format(total)))
         files, dirs, size = files + n, dirs + len(subs) + 2, size + total
         if recursive:
-            todo[0:0] = [shown + '\\' + s for s in subs]
+            todo[0:0] = [(shown + '\\' + s, os.path.join(real, s)) for s in subs]
     if recursive:
         out.write('     Total Files Listed:\n%16d File(s) %14s bytes\n' % (files, '{:,}'.format(size)))
     out.write('%16d Dir(s) %15s bytes free\n' % (dirs, '{:,}'.format(shutil.disk_usage(unix(root)).free)))
@@ -58,7 +65,7 @@ def dir_cmd(args, out):
 
 
 def tree_cmd(args, out):
-    paths = [a for a in args if not a.startswith('/')] or ['.']
+    paths = [a for a in args if not switch(a)] or ['.']
     with_files = any(a.lower() == '/f' for a in args)
     root = paths[0]
     if not os.path.isdir(unix(root)):
@@ -127,6 +134,9 @@ def find_key(base, rest):
 def reg_cmd(args, out):
     if len(args) < 3 or args[0].lower() != 'save':
         print('ERROR: Invalid syntax.', file=sys.stderr)
+        return 1
+    if os.geteuid() != 0:
+        print('ERROR: A required privilege is not held by the client.', file=sys.stderr)
         return 1
     key, target = args[1], unix(args[2])
     hive = os.path.join(os.environ.get('MONO_REGISTRY_PATH') or '/etc/mono/registry', 'LocalMachine')
