@@ -175,7 +175,7 @@ namespace GalveVia.forms
             }
 
             //ログ記録
-            var str_logPath = GalveVia.class_Standard_LorviDorFunction_Aggregate.str_ExePath(true) + "CS_Comment_DELETE_" + DateTime.Now.ToString("yyyyMMddHHmmssfffff.txt");
+            var str_logPath = GalveVia.class_Standard_LorviDorFunction_Aggregate.str_ExePath(true) + "CS_Comment_DELETE_" + DateTime.Now.ToString("yyyyMMddHHmmssfffff") + ".txt";
             using (var sw = new StreamWriter(str_logPath, false, Encoding.GetEncoding(932)))
             {
                 sw.WriteLine("対象：" + lstSource.Count.ToString() + "件");

@@ -122,14 +122,14 @@ namespace GalveVia.forms
                         // This is the path relative to the chosen folder. For path "C:\a" and file
                         // "C:\a\b\c.txt" it is "b\c.txt".
                         string str_FullPath_for_CutTop =
-                            a.FullName.Replace(path, "").TrimStart('\\');
+                            a.FullName.Replace(path, "").TrimStart(Path.DirectorySeparatorChar);
                         // This is the first folder under the chosen one, e.g. "b" for "b\c.txt".
                         // It is empty for files directly in the chosen folder.
                         string str_Cut_CutTop_FirstName =
-                            str_FullPath_for_CutTop.IndexOf('\\') != -1 &&
+                            str_FullPath_for_CutTop.IndexOf(Path.DirectorySeparatorChar) != -1 &&
                             str_FullPath_for_CutTop.Length != 0 ?
                             str_FullPath_for_CutTop.Substring(0,
-                                str_FullPath_for_CutTop.IndexOf('\\')) : "";
+                                str_FullPath_for_CutTop.IndexOf(Path.DirectorySeparatorChar)) : "";
                         string str_All = "";
                         // The whole file is read as text, so the Length column counts characters
                         // after decoding, not bytes on disk.
@@ -145,7 +145,7 @@ namespace GalveVia.forms
                                 str_Cut_CutTop_FirstName,
                                 a.DirectoryName, new DirectoryInfo(a.DirectoryName).Name,
                                 a.Name, string.IsNullOrWhiteSpace(a.Extension) ?
-                                    a.Name : a.Name.Replace(a.Extension, ""),
+                                    a.Name : Path.GetFileNameWithoutExtension(a.Name),
                                 a.Extension,
                                 a.CreationTime.ToString(str_yyyyMdHHmmss),
                                 a.LastWriteTime.ToString(str_yyyyMdHHmmss),

@@ -21,6 +21,9 @@ namespace GalveVia.forms
         public frm_DispMonitorMessage_Message()
         {
             InitializeComponent();
+            // Set before the window exists: changing it in Load makes Mono rebuild the window, and
+            // messages still queued for the old one then throw.
+            ShowInTaskbar = false;
         }
 
         private void frm_DispMonitorMessage_Message_Load(object sender, EventArgs e)
@@ -30,9 +33,10 @@ namespace GalveVia.forms
 
             // The fixed large size leaves room for big text. Everything outside the glyph outline
             // is clipped by the Region.
-            Size = new Size(2560, 1600);
-            pictureBox1.Size = new Size(2560, 1600);
-            ShowInTaskbar = false;
+            // Windows keeps a window within the screen; Mono does not, and libgdiplus cannot apply the
+            // Region to a 2560x1600 window, so the size is held to the screen here.
+            Size = new Size(Math.Min(2560, SystemInformation.VirtualScreen.Width), Math.Min(1600, SystemInformation.VirtualScreen.Height));
+            pictureBox1.Size = Size;
         }
 
         /// <summary>

@@ -61,7 +61,7 @@ namespace GalveVia.forms
 
             class_Standard_LorviDorFunction_Aggregate.bol_CreateDirectory(str_ToPath, true);
 
-            watcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.LastAccess | NotifyFilters.CreationTime;//監視する内容
+            watcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.CreationTime;//監視する内容（LastAccess は除く：コピーのための読み取りにも反応し、コピーが止まらなくなる）
             watcher.Filter = "*.*";//全てのファイルを監視
             // Handlers run on the form's thread, so d++ and the number read in copy are not shared
             // across threads.
