@@ -104,7 +104,10 @@ namespace GalveVia
             public void Add(Control c)
             {
                 int int_Right = c.Right;
-                c.SizeChanged += (s, e) => c.Left = int_Right - c.Width;
+                EventHandler fix = (s, e) => c.Left = int_Right - c.Width;
+                c.SizeChanged += fix;
+                // Mono の AutoSize は SizeChanged の後で Left を元に戻すため、位置が変わったときも合わせる
+                c.LocationChanged += fix;
             }
         }
     }

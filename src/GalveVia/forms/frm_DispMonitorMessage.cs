@@ -70,6 +70,8 @@ namespace GalveVia.forms
             // until here, so those calls to SetStyle return early. Then one call applies all
             // settings.
             f.Show();
+            // The message window goes with this settings window.
+            FormClosed += (ss, ee) => f.Close();
             bol_Shown = true;
             SetStyle(null, null);
 

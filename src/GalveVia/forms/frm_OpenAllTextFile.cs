@@ -43,10 +43,11 @@ namespace GalveVia.forms
 
             StringBuilder __StringBuilder = new StringBuilder();
             // The text box is assigned only after every file is read, so one unreadable or missing
-            // file throws and leaves the previous output in place.
+            // file throws and leaves the previous output in place. Files are opened for reading only,
+            // shared, so read-only files and files another program holds open are read too.
             foreach (System.IO.FileInfo __FileInfo in lstb_FileList.cls_fiL_Items)
             {
-                using (System.IO.FileStream __FileStream = __FileInfo.Open(System.IO.FileMode.Open))
+                using (System.IO.FileStream __FileStream = __FileInfo.Open(System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
                 using (System.IO.StreamReader __StreamReader = new System.IO.StreamReader(__FileStream, Encoding.GetEncoding(932)))
                 {
                     // AppendLine adds a line break after each file, even one that already ends
