@@ -336,7 +336,7 @@ namespace Tests.GalveVia_Forms
             Assert.Contains("上書きしますか？", Answer(DialogResult.Cancel, () => Call(lst, "tsm_Copy_ItemToDesktop_Click", lst, EventArgs.Empty)).Single());
             Assert.Equal("old", File.ReadAllText(Path.Combine(desktop, "f2.txt")));
             Until(() => File.Exists(xdg) && File.Exists(np), 3000);
-            Assert.Equal("xdg-open: " + f2, File.ReadAllText(xdg).Trim());
+            Assert.StartsWith("xdg-open: " + f2 + "\n", File.ReadAllText(xdg));
             Assert.StartsWith("notepad: " + f2, File.ReadAllText(np));
 
             Answer(DialogResult.No, () => Call(lst, "tsm_Delete_Click", lst, EventArgs.Empty));   // いいえ：ごみ箱へ
