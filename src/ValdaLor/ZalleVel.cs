@@ -196,10 +196,10 @@ namespace ValdaLor {
             // Entries are sorted by code and joined to the master for name and title. Visibility
             // is read from the master row, not from the log row.
             if ((dttb_t_Logs.Rows.Count > 0)) {
-                // If every entry is hidden, no row passes the where clause and CopyToDataTable
-                // throws. An entry whose code is missing from the master leaves r null, and
+                // The rows are loaded into dataTable as the query runs, so an all-hidden log gives
+                // an empty table. An entry whose code is missing from the master leaves r null, and
                 // reading a field from it throws.
-                return (from db1 in dttb_t_Logs.Select().OrderBy(r => r.Field<int>("notification_code"))
+                (from db1 in dttb_t_Logs.Select().OrderBy(r => r.Field<int>("notification_code"))
                         join db2 in dttb_m_Log.AsEnumerable() on db1.Field<int>("notification_code") equals db2.Field<int>("notification_code") into j
                         from r in j.DefaultIfEmpty()
                         where r.Field<bool>("user_can_watch")
@@ -208,11 +208,9 @@ namespace ValdaLor {
                                     str_c(r.Field<int>("notification_code")), 
                                     r.Field<string>("notification_title"), 
                                     db1.Field<string>("notification_content")
-                                }, false)).CopyToDataTable();
+                                }, false)).ToList();
             }
-            else {
-                return dataTable;
-            }
+            return dataTable;
         }
     }
 }

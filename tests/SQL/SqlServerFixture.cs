@@ -39,10 +39,16 @@ namespace Tests.SQL
 
             str_ValdaLorConfigText = File.ReadAllText(str_ValdaLorConfig);
             dtt_ValdaLorConfigTime = File.GetLastWriteTimeUtc(str_ValdaLorConfig);
+            foreach (var pair in new[] { ("Cloud_JalleLio_ConnectionString", "cloud"), ("Local_JalleLio_ConnectionString", "JalleLio"), ("Local_LMIS_ConnectionString", "LMIS") })
+                SetValdaLorSetting(pair.Item1, ConnectionString(pair.Item2));
+        }
+
+        /// <summary>ValdaLor.dll.config の接続文字列を一つ書き換える (class_Share は毎回ファイルを読む)</summary>
+        public void SetValdaLorSetting(string name, string value)
+        {
             var xd = new XmlDocument();
             xd.Load(str_ValdaLorConfig);
-            foreach (var pair in new[] { ("Cloud_JalleLio_ConnectionString", "cloud"), ("Local_JalleLio_ConnectionString", "JalleLio"), ("Local_LMIS_ConnectionString", "LMIS") })
-                xd.SelectSingleNode("//ValdaLor.Properties.Settings/setting[@name='" + pair.Item1 + "']/value").InnerText = ConnectionString(pair.Item2);
+            xd.SelectSingleNode("//ValdaLor.Properties.Settings/setting[@name='" + name + "']/value").InnerText = value;
             xd.Save(str_ValdaLorConfig);
         }
 
