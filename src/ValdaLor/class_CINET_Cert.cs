@@ -161,10 +161,11 @@ namespace ValdaLor
 			{
 				class_Developer_LorviDor.Console_Write("fn_class_CINET_Cert_SetUp", e);
 
-				// Only this HResult (0x80070056, the Win32 invalid-password error) opens the
-				// password dialog; every other failure is logged and leaves the instance with
-				// empty fields and bol_Stanby false.
-				if (e.HResult == -2147024810)
+				// Only the invalid-password error opens the password dialog: 0x80070056 (Win32), or
+				// under Mono 0x80131430, which it gives for a missing or wrong PKCS#12 password (and
+				// for any data it cannot decode); every other failure is logged and leaves the
+				// instance with empty fields and bol_Stanby false.
+				if (e.HResult == -2147024810 || (e.HResult == -2146233296 && Type.GetType("Mono.Runtime") != null))
 				{
 					using (frm_Cert_PW_Imput frm_cert_PW_imput = new frm_Cert_PW_Imput()) 
 					{
@@ -562,7 +563,7 @@ namespace ValdaLor
 					// 秘密鍵が存在してた場合、
 					cls_SQL_Cloud.Insert_Update(@"cert_code", int_cert_code, SqlDbType.Int);
 					cls_SQL_Cloud.Insert_Update(@"cert_private_data", x509_cert[int_cert_Private].Export(X509ContentType.Cert), SqlDbType.Image);
-					cls_SQL_Cloud.Insert_Update_from(@"m_cert_private", null, true);
+					if (cls_SQL_Cloud.Insert_Update_from(@"m_cert_private", null, true)) int_cert_private_code = (Int32)cls_SQL_Cloud.cls_dttb_Result.Rows[0]["cert_private_code"];
 				}
 			}
 		}

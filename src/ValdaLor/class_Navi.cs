@@ -265,7 +265,7 @@ namespace ValdaLor {
 				cls_SQL_Local.p_str_SQL = "from 証明書M";
 				cls_SQL_Local.p_str_SQL = "where";
 				cls_SQL_Local.p_str_SQL = " シリアルナンバー = '" + str_SQL_Escape(cls_cert.str_serial_number) + "' and";
-				cls_SQL_Local.p_str_SQL = " 開始有効期限 = '" + str_SQL_Escape(cls_cert.dtt_valid_from.ToString()) + "'";
+				cls_SQL_Local.p_str_SQL = " 開始有効期限 = '" + str_SQL_Escape(cls_cert.dtt_valid_from.ToString("yyyy/MM/dd HH:mm:ss")) + "'";
 				DataTable DT = cls_SQL_Local.dttb_SQL_Select();
 				bool bol_update = false;
 				if (DT.Rows.Count > 0) {
