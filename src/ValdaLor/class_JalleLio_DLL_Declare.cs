@@ -76,7 +76,7 @@ namespace ValdaLor
         {
             try
             {
-                var strb_returnString = new StringBuilder();
+                var strb_returnString = new StringBuilder(256);
 
                 fnEnCnt_Config_EncPasswd(new StringBuilder(str_PlainText), strb_returnString);
 
@@ -97,7 +97,7 @@ namespace ValdaLor
         {
             try
             {
-                var strb_returnString = new StringBuilder();
+                var strb_returnString = new StringBuilder(256);
 
                 fnEnCnt_Config_DecPasswd(new StringBuilder(str_Encryption), strb_returnString);
 
@@ -118,7 +118,7 @@ namespace ValdaLor
         {
             try
             {
-                var strb_returnString = new StringBuilder();
+                var strb_returnString = new StringBuilder(256);
 
                 fnCCCom_Password_Encrypt(
                     new StringBuilder(str_PlainText),
@@ -141,7 +141,7 @@ namespace ValdaLor
         {
             try
             {
-                var strb_returnString = new StringBuilder();
+                var strb_returnString = new StringBuilder(256);
 
                 fnCCCom_Password_Decrypt(
                     new StringBuilder(str_Encryption),

@@ -138,7 +138,7 @@ namespace ValdaLor
 
         //公開鍵書類格納フォルダは同じじゃ無きゃ行けません。
         [DllImport("RSMail.dll", CharSet = CharSet.Ansi)]
-        static extern int RSMailVerifyFileOutCertForCompanyCode(StringBuilder lpInFile, StringBuilder lpOutFolder, IntPtr lpCertCompanyCode, IntPtr lpCertMailAddress, IntPtr lpSTDCompanyCode, StringBuilder lpOutCertPath, ref IntPtr lpErrInf);
+        static extern int RSMailVerifyFileOutCertForCompanyCode(StringBuilder lpInFile, byte[] lpOutFolder, IntPtr lpCertCompanyCode, IntPtr lpCertMailAddress, IntPtr lpSTDCompanyCode, StringBuilder lpOutCertPath, ref IntPtr lpErrInf);
 
         //E-トレLIB使用時
 
@@ -202,7 +202,7 @@ namespace ValdaLor
             if (str_PlainText.LengthB() > 36) str_PlainText = str_PlainText.LeftB(36);
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(256);
                 RSMailEncryptPasswd(new StringBuilder(str_PlainText), sb);
                 return sb.ToString();
             }
@@ -218,7 +218,7 @@ namespace ValdaLor
             if (str_EncryptText.LengthB() > 120) str_EncryptText = str_EncryptText.LeftB(120);
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(256);
                 RSMailDecryptPasswd(new StringBuilder(str_EncryptText), sb);
                 return sb.ToString();
             }
@@ -309,9 +309,9 @@ namespace ValdaLor
         }
 
 
-        public static string GetKeySerialNumber(bool bol_AutoInit = true) => GetKeySerialNumber(nUserType.A, string.Empty);
+        public static string GetKeySerialNumber(bool bol_AutoInit = true) => GetKeySerialNumber(nUserType.A, string.Empty, bol_AutoInit);
 
-        public static string GetKeySerialNumber(string str_CompanyName, bool bol_AutoInit = true) => GetKeySerialNumber(nUserType.B, str_CompanyName);
+        public static string GetKeySerialNumber(string str_CompanyName, bool bol_AutoInit = true) => GetKeySerialNumber(nUserType.B, str_CompanyName, bol_AutoInit);
 
         static bool DeleteKey(nCertArea _nCertArea, string str_CompanyName)
         {
@@ -324,8 +324,8 @@ namespace ValdaLor
             IntPtr ptr1;
             IntPtr ptr2;
 
-            ptr1 = Marshal.AllocHGlobal(512);
-            ptr2 = Marshal.AllocHGlobal(512);
+            ptr1 = Marshal.AllocCoTaskMem(512);
+            ptr2 = Marshal.AllocCoTaskMem(512);
             Action bg = () =>
             {
                 Marshal.FreeCoTaskMem(ptr1);
@@ -450,7 +450,7 @@ namespace ValdaLor
 
                 using (error_Include error = new error_Include())
                 {
-                    lpErrorInf = error.RSMAIL_Execute(() => RSMailVerifyFileOutCertForCompanyCode(lpInFile, lpOutFolderCert1like, lpCertCompanyCode, lpCertMailAddress, lpSTDCompanyCode, lpOutCert2like, ref error.ptr), false);
+                    lpErrorInf = error.RSMAIL_Execute(() => RSMailVerifyFileOutCertForCompanyCode(lpInFile, Encoding.Default.GetBytes(lpOutFolderCert1like.ToString()), lpCertCompanyCode, lpCertMailAddress, lpSTDCompanyCode, lpOutCert2like, ref error.ptr), false);
 
                     if (class_Developer_LorviDor.bol_Debug)
                     {
@@ -671,6 +671,7 @@ namespace ValdaLor
                     Console.WriteLine("★重複確認:{0}", sql.dttb_SQL_SelectWhere("t_mail_breakdown", "content", str_Content, SqlDbType.NVarChar).Rows.Count);
 
                     log(class_Developer_LorviDor.GetFLDM("メールの保存(DB)開始"));
+                    long lng_MailId = -1;
                     if (lng_OverviewId == -1)
                         log(class_Developer_LorviDor.GetFLDM("メールの保存(DB) Skip."));
                     else
@@ -691,7 +692,7 @@ namespace ValdaLor
                         sql.Insert_Update("mime", row.mime, SqlDbType.NVarChar);
                         sql.Insert_Update("content", str_Content, SqlDbType.NText);
                         if (sql.Insert_Update_from("t_mail_breakdown", null, true))
-                            int_CiNetCount++;
+                            lng_MailId = (long)sql.cls_dttb_Result.Rows[0]["mail_id"];
                         else
                             log(class_Developer_LorviDor.GetFLDM("t_mail_breakdown update 失敗\r\n" + sql.p_str_Error));
                     }
@@ -701,8 +702,8 @@ namespace ValdaLor
                     if (File.Exists(str_RecvMail)) File.Delete(str_RecvMail);
                     File.Copy(str_SavePath, str_RecvMail);
 
-                    long lng_MailId = (long)sql.cls_dttb_Result.Rows[0]["mail_id"];
                     bool bol_CiNet = cinetFunc(lng_MailId);
+                    if (bol_CiNet) int_CiNetCount++;
 
                     log(class_Developer_LorviDor.GetFLDM("メールの更新(DB/ci_net)開始"));
                     if (lng_OverviewId == -1)

@@ -2,7 +2,7 @@
  * Stand-in for CCCom.DLL, the vendor's password cipher (src/ValdaLor/class_JalleLio_DLL_Declare.cs:29-37:
  * fnCCCom_Password_Encrypt, fnCCCom_Password_Decrypt). The cipher cannot be had and none is
  * invented: both calls hand back the text they are given. The out-buffer is the callers'
- * new StringBuilder() (capacity 16, no size passed), so at most 16 bytes are written (stub_common.h).
+ * new StringBuilder(256) (no size passed), so at most 256 bytes are written (stub_common.h).
  * Mapped for Mono by a <dllmap> in ValdaLor.dll.config.
  */
 #include "stub_common.h"

@@ -7,7 +7,7 @@
  *   Import returns 1 for a new certificate, 0 when it replaces one, -1 when the file cannot be
  *   read or kept.
  * - Passwords: the vendor cipher cannot be had and none is invented; the text given is handed
- *   back, at most 16 bytes, since the out-buffer is a default new StringBuilder() (stub_common.h).
+ *   back, at most 256 bytes, the size of the callers' out-buffer (stub_common.h).
  */
 #include "stub_common.h"
 #include <unistd.h>

@@ -1,23 +1,27 @@
 /*
  * Stand-in for RSMail.dll, the vendor's secure-mail library (key store, S/MIME receive), with
  * exactly the entry points declared at src/ValdaLor/class_RSMail_DLL_Declare.cs:95-141. Mapped for
- * Mono by a <dllmap> in ValdaLor.dll.config. No cipher is invented:
+ * Mono by a <dllmap> in ValdaLor.dll.config. No cipher is invented (OpenSSL's libcrypto does the
+ * certificate and S/MIME work):
  * - RSMailInit(iniDir) keeps the folder (InstallPath) the other calls work under.
  * - Key store: <iniDir>/KEYMANAGE. An imported PKCS#12 or PKCS#7 file is kept there as <name>.p12 or
  *   <name>.p7b, its certificate (the key's certificate, or the last one of the PKCS#7) as
- *   <name>.der, and RSMailCert.def lists each entry (Type, Name, Default, Chain = issuer,
- *   Serial = "0A:1B:..", File = <name>.der) — the "serial, then File=" lines that
- *   class_CINET_Cert.str_der_FileName looks up. OpenSSL's libcrypto only reads the certificate out
- *   of the file. The last import for a type (1 own, 2 partner, ...) and name is the default.
+ *   <name>.der, the PKCS#12 key as <name>.key (PEM, for decrypting), and RSMailCert.def lists each
+ *   entry (Type, Name, Default, Chain = issuer, Serial = "0A:1B:..", File = <name>.der) — the
+ *   "serial, then File=" lines that class_CINET_Cert.str_der_FileName looks up. The last import
+ *   for a type (1 own, 2 partner, ...) and name is the default.
  *   A certificate ID is "<name>.der#<serial>" (GetKeySerialNumber takes the part after '#').
  * - Mail: the mails are the files <iniDir>/Temp/RecvMail/<id> (the callers drop the received mail
  *   there as "1"). RSMailRecv hands out the first one (its From, Subject, and whether its
- *   Content-Type is pkcs7-mime); decrypt, verify and multipart calls copy the mail or input file to
- *   the output they are asked for. Of the double-NUL output list of
- *   RSMailVerifyFileOutCertForCompanyCode only the first entry is used (Mono passes a StringBuilder
- *   only up to its first NUL); no attachment, signer certificate or signer codes come out (the
- *   three code buffers are cleared).
- * - Passwords are handed back as given, at most 16 bytes (default StringBuilder, stub_common.h).
+ *   Content-Type is pkcs7-mime).
+ *   RSMailDecryptFile decrypts a pkcs7-mime mail with the default own key (type 1) into the output
+ *   file; a mail that is not encrypted is copied as it is. RSMailVerifyFileOutCertForCompanyCode
+ *   checks the signature of a signed S/MIME file (the signer's chain is not checked), writes the
+ *   signer's certificate (DER) to lpOutCertPath and the signed parts, one per name of the double-NUL
+ *   output list (a multipart body's parts in order, base64 decoded; else the body), or fails.
+ *   No signer codes come out (the three code buffers are cleared). RSMailGetDataMultipart copies
+ *   the mail. File paths may use '\' as on Windows.
+ * - Passwords are handed back as given, at most 256 bytes (the callers' StringBuilder(256), stub_common.h).
  * Out-strings passed as char** (ref IntPtr / ref StringBuilder) are given new malloc'd strings,
  * which Mono's marshaller (ref StringBuilder) or the caller (FreeCoTaskMem) frees.
  * Every call fills the caller's RSMAILERRINF (lpErrInf points at the pointer to it): 0 = success,
@@ -30,6 +34,7 @@
 #include <stdint.h>
 #include <strings.h>
 #include <unistd.h>
+#include <openssl/err.h>
 #include <openssl/pem.h>
 #include <openssl/pkcs12.h>
 #include <openssl/provider.h>
@@ -130,7 +135,7 @@ static rec_t *find_rec(int type, const char *name, const char *id)
     return NULL;
 }
 
-static X509 *read_cert(const char *path, const char *pass, int p12)
+static X509 *read_cert(const char *path, const char *pass, int p12, EVP_PKEY **key)
 {
     static int providers;
     if (!providers++) { OSSL_PROVIDER_load(NULL, "legacy"); OSSL_PROVIDER_load(NULL, "default"); }
@@ -139,10 +144,9 @@ static X509 *read_cert(const char *path, const char *pass, int p12)
     if (!f) return NULL;
     if (p12) {
         PKCS12 *p = d2i_PKCS12_fp(f, NULL);
-        EVP_PKEY *k = NULL;
         STACK_OF(X509) *ca = NULL;
-        if (p) PKCS12_parse(p, pass ? pass : "", &k, &c, &ca);
-        EVP_PKEY_free(k); sk_X509_pop_free(ca, X509_free); PKCS12_free(p);
+        if (p) PKCS12_parse(p, pass ? pass : "", key, &c, &ca);
+        sk_X509_pop_free(ca, X509_free); PKCS12_free(p);
     } else {
         PKCS7 *p = d2i_PKCS7_fp(f, NULL);
         if (!p) { rewind(f); p = PEM_read_PKCS7(f, NULL, NULL, NULL); }
@@ -164,12 +168,13 @@ static void serial_text(X509 *c, char *out, size_t n)
     OPENSSL_free(der);
 }
 
-static int import(const char *src, const char *pass, int p12, int type, const char *name, RSMAILERRINF **e)
+static int import(const char *src_given, const char *pass, int p12, int type, const char *name, RSMAILERRINF **e)
 {
-    char base[256], kept[4096], der[4096], file[300];
+    char base[256], kept[4096], der[4096], file[300], src[4096], kf[300];
+    EVP_PKEY *key = NULL;
     NEED_INIT(e);
-    if (!src || access(src, R_OK)) return fill(e, -1, E_FILE, win_err(), "cannot read %s", src ? src : "(null)");
-    X509 *c = read_cert(src, pass, p12);
+    if (!unix_path(src, sizeof src, src_given) || access(src, R_OK)) return fill(e, -1, E_FILE, win_err(), "cannot read %s", src_given ? src : "(null)");
+    X509 *c = read_cert(src, pass, p12, p12 ? &key : NULL);
     if (!c) return fill(e, -1, E_CERT, 0, "no certificate could be read from %s (%s)", src, p12 ? "PKCS#12" : "PKCS#7");
     const char *s = strrchr(src, '/'), *s2 = strrchr(src, '\\');
     s = s2 > s ? s2 : s;
@@ -183,6 +188,14 @@ static int import(const char *src, const char *pass, int p12, int type, const ch
     int dn = i2d_X509(c, &d);
     int bad = strcmp(src, kept) && copy_file(src, kept);
     bad = bad || dn <= 0 || write_all(der, (char *)d, dn);
+    if (key) {
+        snprintf(kf, sizeof kf, "%s.key", base);
+        store(kept, kf);
+        FILE *k = fopen(kept, "wb");
+        bad = bad || !k || !PEM_write_PrivateKey(k, key, NULL, NULL, 0, NULL, NULL);
+        if (k) fclose(k);
+        EVP_PKEY_free(key);
+    }
     if (bad) { X509_free(c); OPENSSL_free(d); return fill(e, -1, E_FILE, win_err(), "cannot write %s: %s", kept, strerror(errno)); }
     db_load();
     int j = 0;
@@ -261,8 +274,8 @@ int RSMailRemoveCert(int nCertArea, const char *customer, const char *treeChain,
     db_load();
     rec_t *r = certId ? find_rec(nCertArea, customer, certId) : NULL;
     if (!r) return fill(e, -1, E_NOCERT, 2, "no certificate %s", certId ? certId : "(null)");
-    const char *ext[] = { "der", "p12", "p7b" };
-    for (int i = 0; i < 3; i++) {
+    const char *ext[] = { "der", "p12", "p7b", "key" };
+    for (int i = 0; i < 4; i++) {
         snprintf(f, sizeof f, "%.*s.%s", (int)strlen(r->file) - 4, r->file, ext[i]);
         store(p, f);
         unlink(p);
@@ -340,18 +353,57 @@ int RSMailRecv(const char *lpFindSubject, int *lpdwMailId, int *lpboolCrypt, cha
     return 1;
 }
 
-static int copy_mail(int id, const char *out, RSMAILERRINF **e)
+static int copy_mail(int id, const char *out_given, RSMAILERRINF **e)
 {
-    char p[4096];
+    char p[4096], out[4096];
     NEED_INIT(e);
     mail_path(p, id);
     if (access(p, R_OK)) return fill(e, -1, E_NOMAIL, win_err(), "no mail %d (%s)", id, p);
-    if (!out || copy_file(p, out)) return fill(e, -1, E_FILE, win_err(), "cannot write %s: %s", out ? out : "(null)", strerror(errno));
+    if (!unix_path(out, sizeof out, out_given) || copy_file(p, out))
+        return fill(e, -1, E_FILE, win_err(), "cannot write %s: %s", out_given ? out : "(null)", strerror(errno));
     return OK(e);
 }
 
+static int ssl_err(RSMAILERRINF **e, uint32_t code, const char *what)
+{
+    char b[256];
+    ERR_error_string_n(ERR_get_error(), b, sizeof b);
+    return fill(e, -1, code, 0, "%s: %s", what, b);
+}
+
 int RSMailDecryptFile(const char *lpPassPhrase, int dwMailId, const char *lpOutFile, RSMAILERRINF **e)
-{ (void)lpPassPhrase; return copy_mail(dwMailId, lpOutFile, e); }
+{
+    char p[4096], out[4096], f[300];
+    (void)lpPassPhrase;
+    NEED_INIT(e);
+    mail_path(p, dwMailId);
+    char *m = read_all(p, NULL);
+    if (!m) return fill(e, -1, E_NOMAIL, win_err(), "no mail %d (%s)", dwMailId, p);
+    char *type = header(m, "Content-Type");
+    int crypt = strcasestr(type, "pkcs7-mime") != NULL;
+    free(type);
+    if (!crypt) { free(m); return copy_mail(dwMailId, lpOutFile, e); }
+    db_load();
+    rec_t *r = find_rec(1, "", NULL);
+    X509 *c = NULL;
+    EVP_PKEY *k = NULL;
+    if (r) {
+        store(p, r->file);
+        FILE *fp = fopen(p, "rb");
+        if (fp) { c = d2i_X509_fp(fp, NULL); fclose(fp); }
+        snprintf(f, sizeof f, "%.*s.key", (int)strlen(r->file) - 4, r->file);
+        store(p, f);
+        if ((fp = fopen(p, "rb"))) { k = PEM_read_PrivateKey(fp, NULL, NULL, NULL); fclose(fp); }
+    }
+    BIO *in = BIO_new_mem_buf(strncmp(m, "\xEF\xBB\xBF", 3) ? m : m + 3, -1), *o = NULL;
+    PKCS7 *p7 = SMIME_read_PKCS7(in, NULL);
+    int ret = !c || !k ? fill(e, -1, E_NOCERT, 2, "no own key to decrypt with")
+            : !p7 ? ssl_err(e, E_CERT, "not an S/MIME message")
+            : !(o = BIO_new_file(unix_path(out, sizeof out, lpOutFile ? lpOutFile : ""), "wb")) ? fill(e, -1, E_FILE, win_err(), "cannot write %s", out)
+            : PKCS7_decrypt(p7, k, c, o, 0) ? OK(e) : ssl_err(e, E_CERT, "cannot decrypt");
+    BIO_free(o); BIO_free(in); PKCS7_free(p7); X509_free(c); EVP_PKEY_free(k); free(m);
+    return ret;
+}
 
 int RSMailVerifyFileForCompanyCode(const char *lpPassPhrase, int dwMailId, const char *lpOutFile, RSMAILERRINF **e)
 { (void)lpPassPhrase; return copy_mail(dwMailId, lpOutFile, e); }
@@ -359,19 +411,71 @@ int RSMailVerifyFileForCompanyCode(const char *lpPassPhrase, int dwMailId, const
 int RSMailGetDataMultipart(int dwMailId, const char *lpDataFile, RSMAILERRINF **e)
 { return copy_mail(dwMailId, lpDataFile, e); }
 
+/* Writes a MIME part's body (base64 decoded when so marked) to path. */
+static int put_part(const char *part, size_t n, const char *path)
+{
+    char out[4096];
+    const char *b = strstr(part, "\r\n\r\n");
+    if (!b || b >= part + n) return -1;
+    char *h = strndup(part, b - part), *cte = header(h, "Content-Transfer-Encoding");
+    b += 4;
+    size_t len = part + n - b;
+    int r, b64 = !strcasecmp(cte, "base64");
+    free(h); free(cte);
+    if (!b64) return write_all(unix_path(out, sizeof out, path), b, len);
+    EVP_ENCODE_CTX *x = EVP_ENCODE_CTX_new();
+    unsigned char *buf = malloc(len + 1);
+    int got = 0, last = 0;
+    EVP_DecodeInit(x);
+    r = EVP_DecodeUpdate(x, buf, &got, (const unsigned char *)b, (int)len) < 0 || EVP_DecodeFinal(x, buf + got, &last) < 0
+        ? -1 : write_all(unix_path(out, sizeof out, path), (char *)buf, got + last);
+    free(buf); EVP_ENCODE_CTX_free(x);
+    return r;
+}
+
 /* lpCertCompanyCode/lpSTDCompanyCode hold 12 chars + NUL and lpCertMailAddress 256 + NUL
- * (the callers allocate 13, 257, 13 bytes, :436-438). */
+ * (the callers allocate 13, 257, 13 bytes). lpOutFolder is a list of names, each ended by NUL,
+ * the list by another NUL. */
 int RSMailVerifyFileOutCertForCompanyCode(const char *lpInFile, const char *lpOutFolder, char *lpCertCompanyCode,
                                           char *lpCertMailAddress, char *lpSTDCompanyCode, const char *lpOutCertPath,
                                           RSMAILERRINF **e)
 {
-    (void)lpOutCertPath;
+    char in[4096], p[4096];
     NEED_INIT(e);
     if (lpCertCompanyCode) memset(lpCertCompanyCode, 0, 13);
     if (lpCertMailAddress) memset(lpCertMailAddress, 0, 257);
     if (lpSTDCompanyCode) memset(lpSTDCompanyCode, 0, 13);
-    if (!lpInFile || access(lpInFile, R_OK)) return fill(e, -1, E_FILE, win_err(), "cannot read %s", lpInFile ? lpInFile : "(null)");
-    if (!lpOutFolder || copy_file(lpInFile, lpOutFolder))
-        return fill(e, -1, E_FILE, win_err(), "cannot write %s: %s", lpOutFolder ? lpOutFolder : "(null)", strerror(errno));
-    return OK(e);
+    BIO *b = BIO_new_file(unix_path(in, sizeof in, lpInFile ? lpInFile : ""), "rb"), *cont = NULL, *mem = BIO_new(BIO_s_mem());
+    if (!b) { BIO_free(mem); return fill(e, -1, E_FILE, win_err(), "cannot read %s", in); }
+    PKCS7 *p7 = SMIME_read_PKCS7(b, &cont);
+    STACK_OF(X509) *signers = NULL;
+    int ret = !p7 ? ssl_err(e, E_CERT, "not a signed S/MIME message")
+            : !PKCS7_verify(p7, NULL, NULL, cont, mem, PKCS7_NOVERIFY) ? ssl_err(e, E_CERT, "signature does not verify")
+            : OK(e);
+    if (!ret && lpOutCertPath && (signers = PKCS7_get0_signers(p7, NULL, 0)) && sk_X509_num(signers) > 0) {
+        unsigned char *d = NULL;
+        int dn = i2d_X509(sk_X509_value(signers, 0), &d);
+        if (write_all(unix_path(p, sizeof p, lpOutCertPath), (char *)d, dn)) ret = fill(e, -1, E_FILE, win_err(), "cannot write %s", p);
+        OPENSSL_free(d);
+    }
+    char *data = NULL;
+    long n = BIO_get_mem_data(mem, &data);
+    char *body = data ? strndup(data, n) : strdup(""), *type = header(body, "Content-Type"), *bd = strcasestr(type, "boundary=");
+    const char *out = lpOutFolder ? lpOutFolder : "";
+    if (!ret && !bd) {   /* one part: its body */
+        if (*out && put_part(body, strlen(body), out)) ret = fill(e, -1, E_FILE, win_err(), "cannot write %s", out);
+    } else if (!ret) {   /* multipart: part i to the i-th name */
+        char delim[300];
+        bd += 9;
+        snprintf(delim, sizeof delim, "\r\n--%.*s", (int)strcspn(bd + (*bd == '"'), "\";\r\n"), bd + (*bd == '"'));
+        char *q = strstr(body, delim + 2);
+        for (; q && *out; out += strlen(out) + 1) {
+            char *start = strstr(q, "\r\n"), *end = start ? strstr(start, delim) : NULL;
+            if (!end || !strncmp(q + strlen(delim) - 2, "--", 2)) break;
+            if (put_part(start + 2, end - start - 2, out)) { ret = fill(e, -1, E_FILE, win_err(), "cannot write %s", out); break; }
+            q = end + 2;
+        }
+    }
+    free(body); free(type); sk_X509_free(signers); PKCS7_free(p7); BIO_free(cont); BIO_free(b); BIO_free(mem);
+    return ret;
 }

@@ -19,6 +19,16 @@ static inline void join(char *out, size_t n, const char *dir, const char *name)
     snprintf(out, n, "%s%s%s", dir, (l && dir[l - 1] != '/' && dir[l - 1] != '\\') ? "/" : "", name);
 }
 
+/* A path as the Windows callers build it (e.g. HardEDI folders end in '\'), with '\' turned into '/'
+ * ('\' is never part of a UTF-8 multi-byte character). Returns out, or NULL for a NULL path. */
+static inline char *unix_path(char *out, size_t n, const char *p)
+{
+    if (!p) return NULL;
+    snprintf(out, n, "%s", p);
+    for (char *c = out; *c; c++) if (*c == '\\') *c = '/';
+    return out;
+}
+
 static inline int is_dir(const char *p) { struct stat st; return p && stat(p, &st) == 0 && S_ISDIR(st.st_mode); }
 
 /* mkdir -p; 0 on success. */
@@ -66,10 +76,10 @@ static inline int copy_file(const char *src, const char *dst)
     return r;
 }
 
-/* Copies text into an out-buffer whose size the caller does not pass: a default new StringBuilder()
- * (capacity 16), which Mono hands over as 17 bytes. At most 16 bytes are written before the NUL,
+/* Copies text into an out-buffer whose size the caller does not pass: the callers' new StringBuilder(256),
+ * which Mono hands over as at least 257 bytes. At most 256 bytes are written before the NUL,
  * cut back to a whole UTF-8 character. */
-#define SB_DEFAULT_CAPACITY 16
+#define SB_DEFAULT_CAPACITY 256
 static inline void put_sb(char *dst, const char *src)
 {
     size_t n = src ? strlen(src) : 0;
