@@ -244,7 +244,7 @@ namespace ValdaLor
                             for (int ii = 0; ii < int_ColumnNameMaxLength - strColumNname.Length; ii++) strColumnWithEllipsis = strColumnWithEllipsis + " ";
                             strWrite = strWrite + strColumnWithEllipsis + " : " + PK + ( base.Insert_Update_from( str_TableName, null, false ) ? "ok" : "NG!!" ) + "\r\n";
                         }
-                        else if (!System.Collections.StructuralComparisons.StructuralEqualityComparer.Equals(dttb_value.Rows[0][i], dttb_value.Rows[0][i + dttb_value.Columns.Count / 2]))
+                        else if (!System.Collections.StructuralComparisons.StructuralEqualityComparer.Equals(dttb_value.Rows[0][i], dttb_value.Rows[0][strColumNnameAfter]))
                         {
                             if (dttb_value.Columns[i].DataType.Name == "Byte[]")
                             {
