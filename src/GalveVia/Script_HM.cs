@@ -608,6 +608,8 @@ namespace GalveVia
         {
             try
             {
+                // POP before SMTP: 送信の前に受信サーバーへログインする
+                if (p_bol_SMTP_Authentication) fn_PopBeforeSmtp(p_str_Recv_Server, p_int_Recv_PORT, p_str_Account, p_str_Password);
                 // An empty or malformed sender or recipient throws here and comes back as false.
                 using (MailMessage Msg = new MailMessage(p_str_Address, str_To))
                 {

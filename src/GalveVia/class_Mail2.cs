@@ -211,6 +211,7 @@ namespace GalveVia
 
         public void POP3_LocalData(string[] strA_full_text)
         {
+            for (int i = 0; i < strA_full_text.Length; i++) SetMailRow(i + 1, strA_full_text[i]);
         }
 
         private void POP3_RETR(NetworkStream nws_Temp)
@@ -780,6 +781,7 @@ namespace GalveVia
         {
             try
             {
+                if (p_bol_SMTP_Authentication) fn_PopBeforeSmtp(p_str_Recv_Server, p_int_Recv_PORT, p_str_Account, p_str_Password);
                 using (MailMessage msg = new MailMessage(p_str_Address, str_To))
                 {
                     using (SmtpClient smtpClient = new SmtpClient())

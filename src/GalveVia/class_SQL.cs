@@ -144,13 +144,13 @@ namespace GalveVia
         }
 
         /// <summary>
-        /// 先頭行先頭列の値。行が無い時・失敗時は null、値が NULL なら DBNull。
+        /// 先頭行先頭列の値。行が無い時・失敗時・値が NULL の時は DBNull (呼び出し側は null を見ずに ToString する)。
         /// </summary>
         public object SQL_Result_OneCell(string str_SQLOrFormat = null, params object[] args)
         {
             object obj = null;
             bol_Execute("SQL_Result_OneCell", str_Query(str_SQLOrFormat, args), dbs => obj = dbs.ExecuteScalar());
-            return obj;
+            return obj ?? DBNull.Value;
         }
 
         /// <summary>先頭行先頭列の値を T で。値が無い時は null</summary>

@@ -148,6 +148,8 @@ namespace ValdaLor
             {
                 if (bol_Console) class_Developer_LorviDor.Console_Write("Insert_Update_from " + "\r\n\r\n ↓Failure Query↓ \r\n\r\n" + p_str_SQL + "\r\n\r\n ***** \r\n  Connection : " + p_str_ConnectionString + " \r\n", ex);
                 p_str_Error = ex.Message;
+                Init_SQL();
+                Insert_Update_ReSet();
                 return false;
             }
 

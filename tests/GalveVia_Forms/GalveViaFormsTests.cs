@@ -199,6 +199,23 @@ namespace Tests.GalveVia_Forms
             Assert.Equal("a.txt,a_1.txt.Redundant", Run("DeleteRedundant"));
         }
 
+        [Fact]
+        public void FilesMergeRenameDelete_LogsEachItemAndWhereItWasCopied()
+        {
+            var d1 = TestEnv.NewDir("m3");
+            var a = Write(Path.Combine(d1, "a.txt"), "same");
+            var b = Write(Path.Combine(d1, "sub", "a.txt"), "same");
+            var f = Open(new frm_Files_MergeRenameDelete());
+            C<TextBox>(f, "txt_Target_1").Text = d1;
+            C<RadioButton>(f, "rdb_DeleteRedundant").Checked = true;
+            Click(f, "btn_Run_Click");
+            Until(() => C<TextBox>(f, "txt_Log_System").Text.Contains("DeleteRedundant:完了"));
+            // 一行ずつ "[時刻]元 -> コピー先"
+            var items = C<TextBox>(f, "txt_Log_Item").Lines.Where(l => l != "").Select(l => l.Substring(l.IndexOf(']') + 1).Split(new[] { " -> " }, StringSplitOptions.None)).ToArray();
+            Assert.Equal(new[] { a, b }, items.Select(i => i[0]).OrderBy(n => n));
+            Assert.Equal(new[] { "a.txt", "a_1.txt.Redundant" }, items.Select(i => Path.GetFileName(i[1].Replace('\\', '/'))).OrderBy(n => n));
+        }
+
         // F5
         [Fact]
         public void OpenAllTextFile_JoinsDroppedFiles_EvenOneHeldOpenByAWriter()

@@ -5,8 +5,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
 using GalveVia;
@@ -200,6 +202,54 @@ namespace Tests.GalveVia_Library
                 Assert.Equal("alice@example.com", m.p_MailList[0].str_To);
                 Assert.Equal("件名あ b my_file", m.p_MailList[0].str_Subject);
             }
+        }
+
+        [Fact]
+        public void L5_Mail_PopBeforeSmtp_LogsInToTheReceiveServerBeforeThePlainSend()
+        {
+            using (var stub = new MailStub())
+            {
+                // 受信サーバー役: 全てに +OK で答え、受けたコマンドとその時点で届いていたメールの数を返す
+                var pop = new TcpListener(IPAddress.Loopback, 0);
+                pop.Start();
+                int port = ((IPEndPoint)pop.LocalEndpoint).Port;
+                Func<Task<string>> Login = () => Task.Run(() =>
+                {
+                    using (var c = pop.AcceptTcpClient())
+                    {
+                        var s = c.GetStream();
+                        var r = new StreamReader(s);
+                        var ok = Encoding.ASCII.GetBytes("+OK\r\n");
+                        var cmds = new List<string>();
+                        for (string line = ""; line != "QUIT" && line != null; line = r.ReadLine(), cmds.Add(line)) s.Write(ok, 0, ok.Length);
+                        return string.Join(",", cmds) + " " + Directory.GetFiles(stub.Store, "*.eml").Length;
+                    }
+                });
+
+                var seen = Login();
+                var m = new class_Mail("127.0.0.1", "127.0.0.1", "alice", "secret", "alice@example.com") { p_int_Recv_PORT = port, p_bol_SMTP_Authentication = true };
+                Assert.True(m.bol_Send_SMTP("alice@example.com", "x", "y", stub.Smtp));
+                Assert.True(seen.Wait(5000));
+                Assert.Equal("USER alice,PASS secret,STAT,QUIT 0", seen.Result);
+
+                seen = Login();
+                var m2 = stub.Mail2();
+                m2.p_int_Recv_PORT = port;
+                m2.p_bol_SMTP_Authentication = true;
+                Assert.True(m2.bol_Send_SMTP("alice@example.com", "x", "y", stub.Smtp));
+                Assert.True(seen.Wait(5000));
+                Assert.Equal("USER alice,PASS secret,STAT,QUIT 1", seen.Result);
+                pop.Stop();
+            }
+        }
+
+        [Fact]
+        public void L5_Mail_LocalData_FillsOneRowPerText()
+        {
+            var m2 = new class_Mail2();
+            m2.POP3_LocalData(new[] { "From: a@example.jp\r\nSubject: one\r\n\r\nbody1", "From: b@example.jp\r\nSubject: two\r\n\r\nbody2" });
+            var rows = m2.dttb_Mail.Rows.Cast<global::GalveVia.db.MR.MailRow>().ToArray();
+            Assert.Equal(new[] { "1 one body1", "2 two body2" }, rows.Select(r => r.mail_index + " " + r.subject + " " + r.content));
         }
 
         [Fact]

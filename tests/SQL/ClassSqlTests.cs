@@ -39,7 +39,7 @@ namespace Tests.SQL
 
             Assert.Equal("C01", sql.SQL_Result_OneCell("select user_company_code from m_user where censno = '{0}'", "1000001"));
             Assert.Equal(2, sql.SQL_Result_OneCell<int>("select count(*) from m_user where censno like '100000%'"));
-            Assert.Null(sql.SQL_Result_OneCell("select censno from m_user where censno = 'none'"));
+            Assert.Equal(DBNull.Value, sql.SQL_Result_OneCell("select censno from m_user where censno = 'none'"));
             Assert.Null(sql.SQL_Result_OneCell<int>("select root_group_code from m_cert where 1 = 0"));
         }
 

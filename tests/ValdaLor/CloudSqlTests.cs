@@ -56,7 +56,7 @@ namespace Tests.ValdaLor
             Assert.Empty(strA_Logged("t_db_image_log", "image_value", upd));
 
             Assert.True(sql.Delete_Row("m_cert", "cert_code = " + code));
-            Assert.Null(sql.SQL_Result_OneCell("select cert_code from m_cert where cert_code = " + code));
+            Assert.Equal(DBNull.Value, sql.SQL_Result_OneCell("select cert_code from m_cert where cert_code = " + code));
             Assert.Equal(new[] { "cert_code=" + code }, strA_Logged("t_db_pk_log", "pk_value", lng_LastLog("delete")));
 
             var log = sql.struct_date_log_Get("m_cert", "cert_code", code.ToString());
@@ -76,6 +76,20 @@ namespace Tests.ValdaLor
             sql.Insert_Update("no_such_column", "x");
             Assert.False(sql.Insert_Update_from("m_cert", "cert_code = -1"));
             Assert.NotNull(sql.p_str_Error);
+        }
+
+        [Fact]
+        public void RejectedInsert_TheNextUpdateOnTheSameObjectIsAudited()
+        {
+            sql.Insert_Update("cert_company_code", "A02");
+            Assert.True(sql.Insert_Update_from("m_cert"));
+            int code = (int)sql.cls_dttb_Result.Rows[0]["cert_code"];
+            sql.Insert_Update("cert_code", code);
+            Assert.False(sql.Insert_Update_from("m_cert"));
+
+            sql.Insert_Update("cert_company_name", "丙");
+            Assert.True(sql.Insert_Update_from("m_cert", "cert_code = " + code));
+            Assert.Equal(new[] { "cert_code=" + code }, strA_Logged("t_db_pk_log", "pk_value", lng_LastLog("update")));
         }
     }
 }

@@ -41,6 +41,15 @@ namespace Tests.ValdaLor
         }
 
         [Fact]
+        public void Example_BuildKeepsItsOwnSettings()
+        {
+            // README の ValdaLor の例は出力フォルダの ValdaLor.dll.config で代役 (14330) へつなぐ。ライブラリの既定 (空) ではないこと
+            var ex = Path.Combine(TestEnv.Root, "examples", "ValdaLor");
+            var conf = new DirectoryInfo(Path.GetDirectoryName(typeof(JalleLioTests).Assembly.Location)).Parent.Name;
+            Assert.Equal(File.ReadAllText(Path.Combine(ex, "ValdaLor.dll.config")), File.ReadAllText(Path.Combine(ex, "bin", conf, "net48", "ValdaLor.dll.config")));
+        }
+
+        [Fact]
         public void Load_OwnCompanyWithStaffAndCert_AndPartners()
         {
             NewInstall("");

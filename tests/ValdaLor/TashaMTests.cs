@@ -68,5 +68,18 @@ namespace Tests.ValdaLor
             Assert.Equal("1", local.SQL_Result_OneCell("select 削除区分 from 他社M where 他社CD = 'S03'"));
             Assert.True(byCode.bol_tashaM_Already());
         }
+
+        [Fact]
+        public void Load_PartnerSavedWithoutCert_HasNoCertReady()
+        {
+            Assert.Equal(0, new class_tashaM { str_company_code = "S04", str_company_name = "辛", str_CensNo = "7000004", str_mail_address = "shin@example.jp" }.int_tashaM_Save());
+            var loaded = new[] { new class_tashaM("S04"), new class_tashaM(e_WhereType.company_code, "S04"), new class_tashaM() };
+            Assert.True(loaded[2].bol_SetCensNo("7000004"));
+            foreach (var t in loaded)
+            {
+                Assert.Equal("辛", t.str_company_name);
+                Assert.False(t.cls_cert.bol_Stanby);
+            }
+        }
     }
 }

@@ -36,9 +36,16 @@ namespace Tests.Vendor
                 Run(dir, "req -x509 -newkey rsa:2048 -nodes -days 30 -keyout " + name + ".key -out " + name + ".pem -subj /CN=" + name);
             Run(dir, "pkcs12 -export -legacy -in own.pem -inkey own.key -out own.p12 -passout pass:" + Pass);
             Run(dir, "crl2pkcs7 -nocrl -certfile partner.pem -outform DER -out partner.p7b");
-            OwnSerial = Run(dir, "x509 -in own.pem -noout -serial").Trim().Substring(7);
-            PartnerSerial = Run(dir, "x509 -in partner.pem -noout -serial").Trim().Substring(7);
+            OwnSerial = Serial(dir, "own");
+            PartnerSerial = Serial(dir, "partner");
             return dir;
+        }
+
+        /// <summary>.NET の見せ方 (DER の整数のバイト列): 上位ビットが立つ時は先頭に 00 が付く</summary>
+        private static string Serial(string dir, string name)
+        {
+            var str_Serial = Run(dir, "x509 -in " + name + ".pem -noout -serial").Trim().Substring(7);
+            return str_Serial[0] >= '8' ? "00" + str_Serial : str_Serial;
         }
 
         private static string Run(string dir, string args)

@@ -107,7 +107,7 @@ namespace GalveVia.forms
                 if (File.Exists(restPath)) restPath = class_Standard_LorviDorFunction_Aggregate.str_Get_NotExistName_File(restPath, "_", 9999);
 
                 File.Copy(strl, restPath);
-                cls_bgw_Run.ReportProgress(0);
+                cls_bgw_Run.ReportProgress(0, strl + " -> " + restPath);
             }
         }
 
@@ -161,7 +161,7 @@ namespace GalveVia.forms
                 if (File.Exists(restPath)) restPath = class_Standard_LorviDorFunction_Aggregate.str_Get_NotExistName_File(restPath, "_", 9999);
 
                 File.Copy(strl, restPath);
-                cls_bgw_Run.ReportProgress(0);
+                cls_bgw_Run.ReportProgress(0, strl + " -> " + restPath);
             }
         }
 
@@ -237,10 +237,10 @@ namespace GalveVia.forms
                     }
 
                     if (bol_Redundant) File.Copy(strl, restPath);
-                    else File.Copy(strl, restPath_Redundant);
+                    else File.Copy(strl, restPath = restPath_Redundant);
                 }
 
-                cls_bgw_Run.ReportProgress(0);
+                cls_bgw_Run.ReportProgress(0, strl + " -> " + restPath);
             }
         }
 
@@ -258,7 +258,7 @@ namespace GalveVia.forms
         private void fn_bgw_SetAndStart(Action ac_Main, string str_fnName)
         {
             // The bar moves one step per copied file, so its maximum is the item count and
-            // ReportProgress sends 0 as a count-free tick.
+            // ReportProgress sends 0 as a count-free tick, with the item ("source -> copy") as its state.
             pgb_Run.Maximum = cls_strL_Items.Count;
 
             cls_bgw_Run = new BackgroundWorker();
@@ -272,6 +272,7 @@ namespace GalveVia.forms
             cls_bgw_Run.ProgressChanged += (ss, _ProgressChangedEventArgs) =>
             {
                 pgb_Run.Value++;
+                fn_ItemLog((string)_ProgressChangedEventArgs.UserState);
             };
             cls_bgw_Run.RunWorkerCompleted += (ss, _RunWorkerCompletedEventArgs) =>
             {
