@@ -157,7 +157,7 @@ namespace GalveVia
         public T? SQL_Result_OneCell<T>(string str_SQLOrFormat = null, params object[] args) where T : struct
         {
             object obj = SQL_Result_OneCell(str_SQLOrFormat, args);
-            if (obj == null || obj is DBNull) return null;
+            if (obj is DBNull) return null;
             return (T)Convert.ChangeType(obj, typeof(T));
         }
 
