@@ -36,8 +36,8 @@ namespace EvdaFen
                                                  class_Developer_LorviDor.DosFLDM(s1 + ":" + s2);
                                              };
 
-            // All calls share one TRY, so the first one that throws skips every call after it,
-            // Terminate included.
+            // The getters share one TRY, so the first one that throws skips every getter after it;
+            // Terminate has its own TRY below, so the wrapper is shut down either way.
             TRY(() =>
             {
                 // CIData is dynamic, so each return value is converted to string at run time when
@@ -56,10 +56,10 @@ namespace EvdaFen
                 Savecip("get_receiver", CIData.get_receiver());
                 Savecip("get_tecfolder", CIData.get_tecfolder());
                 Savecip("get_clearfile", CIData.get_clearfile());
-                // Terminate is called last because it shuts the wrapper down after every value has
-                // been read.
-                Savecip("Terminate", CIData.Terminate());
             });
+            // Terminate is called last because it shuts the wrapper down after every value has
+            // been read.
+            TRY(() => { Savecip("Terminate", CIData.Terminate()); });
         }
         #endregion
     }

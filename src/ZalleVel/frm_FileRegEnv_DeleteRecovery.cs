@@ -174,8 +174,9 @@ namespace ZalleVel {
         if (rkey.SubKeyCount == 0) {
           strb.AppendLine("{0}SubKey NotExists.", t);
         } else {
-          foreach (string sname in Microsoft.Win32.Registry.LocalMachine.OpenSubKey(NEC_RegKeyName.Replace(@"HKEY_LOCAL_MACHINE\", ""), false).GetSubKeyNames()) strb.AppendLine("{0}SubKey：{1}", t, sname);
+          foreach (string sname in rkey.GetSubKeyNames()) strb.AppendLine("{0}SubKey：{1}", t, sname);
         }
+        rkey.Close();
       }
       try {
         // reg save needs the full root name, so the unstripped key name is passed. Success is
@@ -307,6 +308,7 @@ namespace ZalleVel {
       // Opened read-only just to test existence; deletion goes through the full key name.
       Microsoft.Win32.RegistryKey rkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName.Replace(@"HKEY_LOCAL_MACHINE\", ""), false);
       strb.AppendLine("{0}存在の有無：{1}", t, rkey != null);
+      rkey?.Close();
       string message;
       if (rkey == null) {
         strb.AppendLine("{0}レジストリは存在しない為、処理をスキップします。", t);

@@ -131,7 +131,7 @@ namespace Tests.EvdaFen
             Assert.Equal("前提フォルダ作成失敗", File.ReadAllText(Path.Combine(here, "WRAPPER.log")).Trim());
         }
 
-        /// <summary>CIData_get: 取得が投げると TRY がコンソールに報告し、以降(Terminate も)は飛ばす</summary>
+        /// <summary>CIData_get: 取得が投げると TRY がコンソールに報告し、以降の取得は飛ばす(Terminate は別の TRY で呼ぶ)</summary>
         [Fact]
         public void CIDataGet_GetterThrows_TryReportsAndSkipsTheRest()
         {

@@ -159,8 +159,7 @@ namespace Tests.ZalleVel
             str_RunForm(out Form form);
             Assert.Equal(1.0, form.Opacity);
 
-            typeof(Control).GetMethod("OnMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(form.Controls.Find("txt_Result", true).Single(), new object[] { new MouseEventArgs(MouseButtons.Left, 2, 9, 9, 0) });
+            DoubleClick(form);
             Func<bool> listed = () => File.Exists(opened) && File.ReadAllText(opened).Contains("ExecuteLog.txt");
             for (int i = 0; i < 50 && !listed(); i++) System.Threading.Thread.Sleep(100);
             form.Close();
@@ -177,7 +176,14 @@ namespace Tests.ZalleVel
 
             Assert.Contains("JalleLioレジストリが存在しません。全ての処理を中断します。", result);
             Assert.DoesNotContain("★管理者権限", result);
+            // ログフォルダが無くても、結果のダブルクリックで落ちない
+            str_RunForm(out Form form);
+            DoubleClick(form);
+            form.Close();
         }
+
+        static void DoubleClick(Form form) => typeof(Control).GetMethod("OnMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(form.Controls.Find("txt_Result", true).Single(), new object[] { new MouseEventArgs(MouseButtons.Left, 2, 9, 9, 0) });
 
         [Fact]
         public void Z5_CancelAtThePrompt_RunsNoStep()
