@@ -316,7 +316,7 @@ namespace ValdaLor {
                 foreach (DataTable edit_dtt in list_dtts) {
                     // The edit table is opened before the delete. The delete then empties the
                     // database table while the edit table stays ready for the new rows.
-                    class_SQL.class_EditInterface SQL_Edit = new class_SQL.class_EditInterface(SQL, "select * from " + edit_dtt.TableName);
+                    using class_SQL.class_EditInterface SQL_Edit = new class_SQL.class_EditInterface(SQL, "select * from " + edit_dtt.TableName);
                     // Every existing row is removed before the insert. If the save below fails,
                     // that table is left empty.
                     SQL.bol_SQL("delete from " + edit_dtt.TableName);

@@ -191,6 +191,12 @@ namespace ValdaLor
             cls_SQL_Local.p_str_SQL = " 自社CD,自社担当者MID";
             dttb_jishaTantoM = cls_SQL_Local.dttb_SQL_Select();
 
+            if (dttb_jishaTantoM is null)
+            {
+                cls_nlog.Add(2);
+                return false;
+            }
+
             foreach (DataRow row in dttb_jishaM.Rows)
             {
                 var cls_jishaM = new class_jishaM();

@@ -124,7 +124,7 @@ namespace ValdaLor
                         {
                             case SqlDbType.Image:
                                 //他にもあるかもしれないので！
-                                dbs.Parameters.Add("@" + i.ToString(strC_ParameterDigit), cls_list_SqlDbType[i], ((byte[])cls_aryl_Value[i]).Length).Value = cls_aryl_Value[i];
+                                dbs.Parameters.Add("@" + i.ToString(strC_ParameterDigit), cls_list_SqlDbType[i], ((byte[])cls_aryl_Value[i])?.Length ?? 0).Value = cls_aryl_Value[i] ?? DBNull.Value;
                                 break;
                             case SqlDbType.Udt:
                                 break;

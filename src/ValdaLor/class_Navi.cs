@@ -346,7 +346,7 @@ namespace ValdaLor {
 		/// <summary>
 		/// Allocates one above the largest certificate MID found in 自社M, 他社M, 証明書M and the ID管理
 		/// counter, so it cannot collide with any of them. For example, maxima of 3, 7, 5 and 9
-		/// give 10. If every maximum is zero or below, it returns -1 instead.
+		/// give 10. If every maximum is zero or below, it returns 1, the first MID.
 		/// </summary>
 		private int int_Get_NewCertMID() {
 			List<int> l_int = new List<int>();
@@ -355,7 +355,7 @@ namespace ValdaLor {
 			l_int.Add(class_Standard_LorviDorFunction_Aggregate.int_Parse(cls_SQL_Local.SQL_Result_OneCell("select max(証明書MID) from 証明書M")));
 			l_int.Add(class_Standard_LorviDorFunction_Aggregate.int_Parse(cls_SQL_Local.SQL_Result_OneCell("select max(IDカウンタ) from ID管理 where テーブル名称 = '証明書Ｍ'")));
 			if (class_Standard_LorviDorFunction_Aggregate.int_Max(l_int) <= 0 )
-				return -1;
+				return 1;
 			else
 				return class_Standard_LorviDorFunction_Aggregate.int_Max(l_int) + 1;
 		}

@@ -292,8 +292,8 @@ namespace ValdaLor
         static string GetKeySerialNumber(nUserType _nUserType, string str_CompanyName, bool bol_AutoInit = true)
         {
             string str_err = string.Empty;
-            StringBuilder stb_TreeChain = new StringBuilder();
-            StringBuilder lpCertID = new StringBuilder();
+            StringBuilder stb_TreeChain = new StringBuilder(512);
+            StringBuilder lpCertID = new StringBuilder(512);
             using (error_Include error = new error_Include())
             {
                 str_err = error.RSMAIL_Execute(() => RSMailGetDefaultCert_StringBuilder((int)_nUserType, str_CompanyName, ref stb_TreeChain, ref lpCertID, ref error.ptr), bol_AutoInit);
@@ -506,6 +506,7 @@ namespace ValdaLor
 
                 int result = ETRecvTrans(str_InstallFolder, struct_ETTpcInfo.ptr, new StringBuilder("*"), new StringBuilder("*"), new StringBuilder(CompanyCode), new StringBuilder(CompanyCode_GeneCon));
                 Console.WriteLine(result);
+                Marshal.DestroyStructure(struct_ETTpcInfo.ptr, typeof(ETTpcInfo));
 
             }
             return logFileName;
@@ -534,6 +535,7 @@ namespace ValdaLor
 
                 int result = ETAckSendTrans(str_InstallFolder, struct_ETTpcInfo.ptr, new StringBuilder("*"), new StringBuilder("*"), new StringBuilder(CompanyCode), new StringBuilder(CompanyCode_GeneCon));
                 Console.WriteLine(result);
+                Marshal.DestroyStructure(struct_ETTpcInfo.ptr, typeof(ETTpcInfo));
 
             }
             return logFileName;
@@ -814,6 +816,13 @@ namespace ValdaLor
                 if (File.Exists(str_HardEDI + EdiFile._3rdMailFile_Attach))
                 {
                     log(class_Developer_LorviDor.GetFLDM("添付:有"));
+                    // 添付を実行するのは、署名者の証明書の会社コードが他社Mの他社証明書標準企業CDにある時だけ
+                    string str_CertCompanyCode = new class_CINET_Cert(str_HardEDI + EdiFile._3rdMailFile_Signature).str_company_code;
+                    if (string.IsNullOrEmpty(str_CertCompanyCode) || sql.dttb_SQL_SelectWhere("他社M", "他社証明書標準企業CD", str_CertCompanyCode, SqlDbType.NVarChar).Rows.Count == 0)
+                    {
+                        log(class_Developer_LorviDor.GetFLDM("署名者の会社コードが他社Mにありません:" + str_CertCompanyCode));
+                        return false;
+                    }
                     string str_AttachDir = str_HardEDI + "Attach\\";
                     if (!class_Standard_LorviDorFunction_Aggregate.bol_CreateDirectory(str_AttachDir, true))
                         return false;

@@ -40,6 +40,7 @@ namespace Tests.CinetMail
             if (sql.dttb_GetSchema("t_cint0101") == null)
                 Assert.True(sql.bol_SQL("create table t_cint0101 (mail_id bigint, recv_date datetime, x1 nvarchar(400), x2 nvarchar(400), x1006 nvarchar(400))"));
             Assert.True(sql.bol_SQL("delete from t_cint0101"));
+            Assert.True(sql.bol_SQL("delete from 他社M where 他社CD = 'P01'; insert into 他社M (他社CD, 他社名, 他社証明書標準企業CD) values ('P01', N'相手社', '222205000004')"));
             Assert.True(sql.bol_SQL("insert into 自社M (自社CD, 自社名, 受信サーバー, 受信ポート, メールアカウント, メールパスワード) values ('1', N'自社', '127.0.0.1', {0}, 'jisha', N'{1}')",
                 port, class_JalleLio_DLL_Declare.str_Encryption_S("pw")));
             Assert.Null(class_RSMail_DLL_Declare.RSMailImportPKCS12(Path.Combine(Certs.Dir, "own.p12"), Certs.Pass));
@@ -80,6 +81,15 @@ namespace Tests.CinetMail
             Assert.Equal(2, acks.Length);
             Assert.StartsWith("H001\t工事A", File.ReadAllText(acks[0], Encoding.GetEncoding(932)));
             Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(acks[0]), "Attach", "図面.txt")));
+        }
+
+        [Fact]
+        public void CintMail_SignerNotAPartner_AttachmentNotRun()
+        {
+            Assert.True(sql.bol_SQL("delete from 他社M where 他社CD = 'P01'"));
+            File.WriteAllText(Path.Combine(box, "1.eml"), CintMail);
+            Assert.Equal(0, class_RSMail_DLL_Declare.cinetMailReceiveAndSave());
+            Assert.Empty(Directory.GetFiles(Path.Combine(inst, "HardEDI"), "図面.txt", SearchOption.AllDirectories));
         }
 
         [Fact]

@@ -79,6 +79,15 @@ namespace Tests.ValdaLor
         }
 
         [Fact]
+        public void Insert_NullImage_IsSaved()
+        {
+            sql.Insert_Update("cert_company_code", "A03");
+            sql.Insert_Update("cert_data", null, SqlDbType.Image);
+            Assert.True(sql.Insert_Update_from("m_cert"));
+            Assert.Equal(DBNull.Value, sql.cls_dttb_Result.Rows[0]["cert_data"]);
+        }
+
+        [Fact]
         public void RejectedInsert_TheNextUpdateOnTheSameObjectIsAudited()
         {
             sql.Insert_Update("cert_company_code", "A02");

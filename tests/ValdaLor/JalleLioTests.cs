@@ -92,10 +92,18 @@ namespace Tests.ValdaLor
                 nlog = ValdaLorTry.NewLog();
                 Assert.False(new class_JalleLio(nlog).p_bol_Stanby);
                 Assert.Equal(2, nlog.dttb_t_Logs.Rows[0]["notification_code"]);
+
+                // 自社M は読めて 自社担当者M が読めない
+                fx.SetValdaLorSetting("Local_JalleLio_ConnectionString", fx.ConnectionString("JalleLio"));
+                Assert.True(local.bol_SQL("alter table 自社担当者M rename column 自社担当FAX番号 to 自社担当FAX"));
+                nlog = ValdaLorTry.NewLog();
+                Assert.False(new class_JalleLio(nlog).p_bol_Stanby);
+                Assert.Equal(2, nlog.dttb_t_Logs.Rows[0]["notification_code"]);
             }
             finally
             {
                 fx.SetValdaLorSetting("Local_JalleLio_ConnectionString", fx.ConnectionString("JalleLio"));
+                local.bol_SQL("alter table 自社担当者M rename column 自社担当FAX to 自社担当FAX番号");
             }
         }
 

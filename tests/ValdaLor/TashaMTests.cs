@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using GalveVia;
 using Tests.SQL;
 using ValdaLor;
@@ -67,6 +68,15 @@ namespace Tests.ValdaLor
             Assert.True(byCode.bol_tashaM_Delete());
             Assert.Equal("1", local.SQL_Result_OneCell("select 削除区分 from 他社M where 他社CD = 'S03'"));
             Assert.True(byCode.bol_tashaM_Already());
+        }
+
+        [Fact]
+        public void Save_MidTablesEmpty_EachCompanyGetsItsOwnMID()
+        {
+            Assert.True(local.bol_SQL("delete from 自社M; delete from 他社M; delete from 証明書M; delete from ID管理"));
+            Assert.Equal(0, new class_tashaM { str_company_code = "S05", str_company_name = "壬", str_mail_address = "jin@example.jp" }.int_tashaM_Save());
+            Assert.Equal(0, new class_tashaM { str_company_code = "S06", str_company_name = "癸", str_mail_address = "ki2@example.jp" }.int_tashaM_Save());
+            Assert.Equal(new object[] { 1, 2 }, local.dttb_SQL_Select("select 証明書MID from 他社M where 他社CD in ('S05', 'S06') order by 他社CD").Rows.Cast<DataRow>().Select(r => r[0]));
         }
 
         [Fact]

@@ -7,7 +7,7 @@ namespace Tests.Vendor
 {
     /// <summary>
     /// テスト用の証明書（openssl で一度だけ作る）と InstallPath の用意。
-    /// own: 自社（own.p12 = 鍵付き、パスフレーズ Pass）、partner: 相手社（partner.pem/.key と partner.p7b）。
+    /// own: 自社（own.p12 = 鍵付き、パスフレーズ Pass）、partner: 相手社（partner.pem/.key と partner.p7b）。会社コードは OU=CompanyCode-。
     /// </summary>
     internal static class Certs
     {
@@ -33,7 +33,7 @@ namespace Tests.Vendor
             TestEnv.Init();
             var dir = TestEnv.NewDir("certs");
             foreach (var name in new[] { "own", "partner" })
-                Run(dir, "req -x509 -newkey rsa:2048 -nodes -days 30 -keyout " + name + ".key -out " + name + ".pem -subj /CN=" + name);
+                Run(dir, "req -x509 -newkey rsa:2048 -nodes -days 30 -keyout " + name + ".key -out " + name + ".pem -subj /OU=CompanyCode-" + (name == "own" ? "222205000001" : "222205000004") + "/CN=" + name);
             Run(dir, "pkcs12 -export -legacy -in own.pem -inkey own.key -out own.p12 -passout pass:" + Pass);
             Run(dir, "crl2pkcs7 -nocrl -certfile partner.pem -outform DER -out partner.p7b");
             OwnSerial = Serial(dir, "own");
