@@ -67,7 +67,7 @@ namespace GalveVia
         ///                        返値有りの場合は第一要素にクエリを入れ、そのSELECT結果を取得。基本的にクエリは１つ
         /// </param>
         /// <param name="bol_SelectQuery">返値有りの場合はtrue、返値無しの場合はfalse</param>
-        /// <returns>データテーブル値</returns>
+        /// <returns>データテーブル値。失敗時は null</returns>
         public DataTable dttb_Get(List<string> strL_query, bool bol_SelectQuery)
         {
             DataTable dttb_Gets = new DataTable();
@@ -96,7 +96,7 @@ namespace GalveVia
                         command.CommandType = CommandType.Text;
 
                         // In select mode only the first element is run and the rest are ignored.
-                        // An empty list throws on [0] and gives the empty table.
+                        // An empty list throws on [0] and gives null.
                         if (bol_SelectQuery)
                         {
                             // DBデータ取得
@@ -106,7 +106,7 @@ namespace GalveVia
                             {
                                 // With no rows, no columns are created either, so the caller gets
                                 // a table with zero columns. A duplicate column name throws on
-                                // Columns.Add and ends the call with no rows.
+                                // Columns.Add and ends the call with null.
                                 if (reader.HasRows)
                                 {
                                     //テーブル生成時 列情報作成
@@ -140,9 +140,9 @@ namespace GalveVia
                     }
                 }
             }
-            catch (Exception) { }
-            // An empty DataTable comes back both for a query with no rows and for any exception,
-            // including the provider not being registered.
+            catch (Exception) { dttb_Gets = null; }
+            // null comes back for any exception, including the provider not being registered; a
+            // query with no rows gives an empty DataTable.
             return dttb_Gets;
         }
         /// <summary>
@@ -548,6 +548,8 @@ namespace GalveVia
                 {
                     //受信成功時の処理
                     int int_fn = nws_Target.Read(byteA, 0, byteA.Length);
+                    // 0 means the server closed the connection before the reply was complete.
+                    if (int_fn == 0) throw new IOException("サーバーが応答の途中で接続を閉じました。");
                     mStream.Write(byteA, 0, int_fn);
 
                     recv_Result = Enc.GetString(mStream.ToArray());

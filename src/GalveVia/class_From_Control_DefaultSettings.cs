@@ -167,7 +167,7 @@ namespace GalveVia
             Point point_this_LeftTop = frm_this.Location;
             Point point_this_LeftBottom = new Point(frm_this.Location.X, frm_this.Location.Y + frm_this.Height);
             Point point_this_RightTop = new Point(frm_this.Location.X + frm_this.Width, frm_this.Location.Y);
-            Point point_this_RightBottom = new Point(frm_this.Location.X + frm_this.Width, frm_this.Location.Y + frm_this.Location.Y);
+            Point point_this_RightBottom = new Point(frm_this.Location.X + frm_this.Width, frm_this.Location.Y + frm_this.Height);
 
             class_Monitor monitor = new class_Monitor();
 
@@ -247,6 +247,8 @@ namespace GalveVia
                 };
 
             N.MouseDoubleClick += (s, e) => MouseDoubleClick();
+            // The tray icon is removed when the form closes.
+            f.FormClosed += (s, e) => N.Dispose();
 
             // Returns the action in use so the caller can trigger the same restore from elsewhere,
             // for example from a menu item.

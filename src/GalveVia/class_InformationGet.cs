@@ -829,10 +829,11 @@ return str_GetEnvironmentVariables("LOGONSERVER");
         { get {
                 // + binds tighter than ??, so the ?? applies to the whole concatenated path, not
                 // to each part. A null domain name just leaves an empty segment in the path.
-                DirectoryEntry f_DirectoryEntry
-                = new DirectoryEntry("WinNT://" + p_str_Get_UserDomainName + "/" + p_str_Get_UserName ?? "");
+                using (DirectoryEntry f_DirectoryEntry
+                = new DirectoryEntry("WinNT://" + p_str_Get_UserDomainName + "/" + p_str_Get_UserName ?? ""))
                 // The directory is contacted only at this property access. A missing account or a
-                // null FullName value throws, and nothing here catches it.
+                // null FullName value throws, and nothing here catches it; the entry is disposed
+                // either way.
                 return f_DirectoryEntry.Properties["FullName"].Value.ToString(); } }
 
 

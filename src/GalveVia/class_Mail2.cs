@@ -37,7 +37,7 @@ namespace GalveVia
         private int _int_TimeOut_Second = 3;
         public int p_int_TimeOut_Second { get { return _int_TimeOut_Second * 1000; } set { _int_TimeOut_Second = value; } }
         private string _str_CommandLog;
-        public string p_str_CommandLog { get { return _str_CommandLog; } set { _str_CommandLog += value + "\r\n"; } }
+        public string p_str_CommandLog { get { return _str_CommandLog; } set { _str_CommandLog = value == null ? null : _str_CommandLog + value + "\r\n"; } }
         public bool p_bol_SMTP_Authentication { get; set; }
         #endregion
 
@@ -269,12 +269,6 @@ namespace GalveVia
                 string body_text = full_text.Substring(full_text.IndexOf("\r\n") + 2);
                 body_text = class_Standard_LorviDorFunction_Aggregate.Right_Delete(body_text, 5);
                 SetMailRow(i, body_text, true);
-
-                if (p_bol_Recv_Del)
-                {
-                    fn_nws_Send(nws_Temp, "DELE " + i.ToString());
-                    p_str_CommandLog = str_nws_Recv(nws_Temp);
-                }
             }
             fn_nws_Send_And_Recv(nws_Temp, "QUIT");
         }
@@ -400,6 +394,8 @@ namespace GalveVia
                 while (true)
                 {
                     int intRead = nws_Target.Read(buffer, 0, buffer.Length);
+                    //0はサーバーが応答の途中で接続を閉じたことを示す
+                    if (intRead == 0) throw new IOException("サーバーが応答の途中で接続を閉じました。");
                     ms.Write(buffer, 0, intRead);
                     str_Get = _Encoding.GetString(ms.ToArray());
                     Console.Write("{0},", class_Standard_LorviDorFunction_Aggregate.LengthB(str_Get));

@@ -111,6 +111,10 @@ namespace GalveVia
             // Reset before connecting so that a failed call returns a new table rather than the
             // rows of the previous call.
             p_dttb_Result = new DataTable();
+            // The transaction a caller began with BeginTransaction is set aside for this call and
+            // put back when it ends.
+            OleDbTransaction tran_Caller = this.cls_OleDbTransaction;
+            this.cls_OleDbTransaction = null;
 
             using (OleDbConnection Connection = new OleDbConnection(this.str_OleDbConectionStringForAccess(e_TargetProvider)))
             {
@@ -154,9 +158,9 @@ namespace GalveVia
                 finally
                 {
 
-                    // Cleared on every path, so bol_Transaction called afterwards finds no
-                    // transaction and returns false.
-                    this.cls_OleDbTransaction = null;
+                    // Put back on every path, so bol_Transaction called afterwards finds the
+                    // caller's own transaction, or none (and then returns false).
+                    this.cls_OleDbTransaction = tran_Caller;
 
                 }
 
@@ -174,6 +178,10 @@ namespace GalveVia
         public int int_SQL_Execute(string str_SQL_Command, enum_TargetProvider e_TargetProvider = enum_TargetProvider.AnyProvider, int int_CommandTimeout = 10)
         {
 
+            // The transaction a caller began with BeginTransaction is set aside for this call and
+            // put back when it ends.
+            OleDbTransaction tran_Caller = this.cls_OleDbTransaction;
+            this.cls_OleDbTransaction = null;
             using (OleDbConnection Connection = new OleDbConnection(this.str_OleDbConectionStringForAccess(e_TargetProvider)))
             {
 
@@ -205,7 +213,7 @@ namespace GalveVia
                 finally
                 {
 
-                    this.cls_OleDbTransaction = null;
+                    this.cls_OleDbTransaction = tran_Caller;
 
                 }
 
@@ -419,10 +427,10 @@ namespace GalveVia
             {
 
                 Console_Write(nameof(class_MicrosoftOffice_Excel), ex);
-                // The constructor does not rethrow: after a failed open the instance is already
-                // disposed and Excel has quit. A failure in fn_SheetSelect is caught there and
-                // does not reach this point.
+                // After a failed open Excel is quit and the error goes on to the caller. A failure
+                // in fn_SheetSelect is caught there and does not reach this point.
                 Dispose();
+                throw;
 
             }
 
@@ -568,21 +576,23 @@ namespace GalveVia
                 serializer = new System.Xml.Serialization.XmlSerializer(p_type_Main_Type, p_typeA_Sub_Type);
             }
 
-            // FileMode.Create empties an existing file before serializing, so if Serialize fails
-            // the file is left truncated.
-            using (FileStream IO_XML = new FileStream(p_str_XML_Path, FileMode.Create))
+            // Serialized into memory first and written only when that succeeds, so if Serialize
+            // fails an existing file is left as it was and the exception goes on to the caller.
+            using (MemoryStream IO_XML = new MemoryStream())
             {
 
                 try
                 {
 
                     serializer.Serialize(IO_XML, obj_Target);
+                    File.WriteAllBytes(p_str_XML_Path, IO_XML.ToArray());
 
                 }
                 catch (Exception ex)
                 {
 
                     Console_Write("class_XML_IO : Save \r\n str_Path : " + this.p_str_XML_Path, ex);
+                    throw;
 
                 }
 
@@ -813,19 +823,23 @@ namespace GalveVia
                 serializer = new System.Xml.Serialization.XmlSerializer(p_type_Main_Type, p_typeA_Sub_Type);
             }
 
-            using (FileStream IO_XML = new FileStream(p_str_XML_Path, FileMode.Create))
+            // Serialized into memory first, so a failing Serialize leaves an existing file as it was
+            // and the exception goes on to the caller.
+            using (MemoryStream IO_XML = new MemoryStream())
             {
 
                 try
                 {
 
                     serializer.Serialize(IO_XML, this);
+                    File.WriteAllBytes(p_str_XML_Path, IO_XML.ToArray());
 
                 }
                 catch (Exception ex)
                 {
 
                     Console_Write("class_XML_IO : Save \r\n str_Path : " + this.p_str_XML_Path, ex);
+                    throw;
 
                 }
 

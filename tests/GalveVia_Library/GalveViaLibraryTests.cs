@@ -266,6 +266,54 @@ namespace Tests.GalveVia_Library
         }
 
         [Fact]
+        public void L5_Mail_HeaderFetch_LeavesTheMailsOnTheServer()
+        {
+            using (var stub = new MailStub())
+            {
+                File.WriteAllText(Path.Combine(stub.Store, "1.eml"), "From: bob@example.com\r\nSubject: one\r\n\r\nbody\r\n");
+                var m2 = stub.Mail2();
+                m2.p_bol_Recv_Del = true;
+                Assert.Equal(1, m2.int_POP3(class_Mail2.e_GetDbType.HEADER));
+                Assert.True(File.Exists(Path.Combine(stub.Store, "1.eml")));
+            }
+        }
+
+        [Fact]
+        public void L5_Mail_ServerClosingAfterRejectedLogin_FailsInsteadOfSpinning()
+        {
+            // 受信サーバー役: ログインを断ったあと送信側を閉じる（以後の応答は来ない）
+            var pop = new TcpListener(IPAddress.Loopback, 0);
+            pop.Start();
+            int port = ((IPEndPoint)pop.LocalEndpoint).Port;
+            Action serve = () => Task.Run(() =>
+            {
+                using (var c = pop.AcceptTcpClient())
+                {
+                    var s = c.GetStream();
+                    var r = new StreamReader(s);
+                    foreach (var reply in new[] { "+OK\r\n", "+OK\r\n", "-ERR authentication failed\r\n" })
+                    {
+                        s.Write(Encoding.ASCII.GetBytes(reply), 0, reply.Length);
+                        if (reply.StartsWith("-ERR")) c.Client.Shutdown(SocketShutdown.Send); else r.ReadLine();
+                    }
+                    while (r.ReadLine() != null) { }
+                }
+            });
+            try
+            {
+                serve();
+                var m2 = Task.Run(() => new class_Mail2 { p_str_Recv_Server = "127.0.0.1", p_int_Recv_PORT = port, p_str_Account = "alice", p_str_Password = "wrong" }.int_POP3(class_Mail2.e_GetDbType.RETR));
+                Assert.True(m2.Wait(5000));
+                Assert.Equal(-1, m2.Result);
+                serve();
+                var m = Task.Run(() => new class_Mail("127.0.0.1", null, "alice", "wrong") { p_int_Recv_PORT = port }.bol_Recv_POP3());
+                Assert.True(m.Wait(5000));
+                Assert.False(m.Result);
+            }
+            finally { pop.Stop(); }
+        }
+
+        [Fact]
         public void L6_Oracle_BatchAndSelect_ThroughTheRegisteredProvider()
         {
             // SQLite にはログインが無い: パスワードは null（接続文字列に載せない）で渡す
@@ -274,7 +322,8 @@ namespace Tests.GalveVia_Library
 
             var t = ora.dttb_Get("select empno, ename from emp order by empno");
             Assert.Equal(new object[] { 7369L, "SMITH", 7499L, "山田" }, t.Rows.Cast<DataRow>().SelectMany(r => r.ItemArray));
-            Assert.Equal(0, ora.dttb_Get("select * from nosuch").Columns.Count);
+            Assert.Equal(0, ora.dttb_Get("select * from emp where empno = 0").Columns.Count);
+            Assert.Null(ora.dttb_Get("select * from nosuch"));
         }
 
         public class Conf : class_derivation_XML
@@ -318,6 +367,27 @@ namespace Tests.GalveVia_Library
             c2.BindToForm();
             Assert.Equal("1行\r\n2行", f2.Controls.Find("txt_Memo", true)[0].Text);
             Assert.True(((CheckBox)f2.Controls["chk_On"]).Checked);
+        }
+
+        public class Box : class_derivation_XML { public object Value { get; set; } }
+
+        [Fact]
+        public void L9_Xml_FailedSave_KeepsTheFileAndThrows()
+        {
+            var dir = TestEnv.NewDir("xmlfail");
+            var x = new class_XML(Path.Combine(dir, "b.xml"), typeof(Box));
+            x.Save(new Box { Value = "a" });
+            Assert.Throws<InvalidOperationException>(() => x.Save(new Box { Value = new Item() }));
+            Assert.Equal("a", ((Box)x.Load()).Value);
+
+            var b = new Box { Value = "a" };
+            b.fn_InfoSet(Path.Combine(dir, "c.xml"), null);
+            b.Save();
+            b.Value = new Item();
+            Assert.Throws<InvalidOperationException>(() => b.Save());
+            var b2 = new Box();
+            b2.fn_InfoSet_And_Load(Path.Combine(dir, "c.xml"), null);
+            Assert.Equal("a", b2.Value);
         }
 
         [Fact]
