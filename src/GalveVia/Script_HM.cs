@@ -348,10 +348,8 @@ namespace GalveVia
         private string _str_CommandLog;
         public string p_str_CommandLog
         {
-            // Every assignment appends the value plus CRLF, null included. Assigning null
-            // therefore adds an empty line instead of clearing the log, and the first assignment
-            // starts the log with that line break.
-            set { this._str_CommandLog = _str_CommandLog + value + "\r\n"; }
+            // Every assignment appends the value plus CRLF; assigning null clears the log.
+            set { this._str_CommandLog = value == null ? null : _str_CommandLog + value + "\r\n"; }
             get { return _str_CommandLog; }
         }
         #endregion
@@ -362,7 +360,7 @@ namespace GalveVia
         //-----------------------------------------------------------------------------------------
         public bool bol_Recv_POP3()
         {
-            // This appends a line break, because the setter never clears the log.
+            // Clears the log of an earlier call.
             p_str_CommandLog = null;
             //初期化
             _int_MailCount = 0;
