@@ -269,6 +269,12 @@ namespace GalveVia
                 string body_text = full_text.Substring(full_text.IndexOf("\r\n") + 2);
                 body_text = class_Standard_LorviDorFunction_Aggregate.Right_Delete(body_text, 5);
                 SetMailRow(i, body_text, true);
+
+                if (p_bol_Recv_Del)
+                {
+                    fn_nws_Send(nws_Temp, "DELE " + i.ToString());
+                    p_str_CommandLog = str_nws_Recv(nws_Temp);
+                }
             }
             fn_nws_Send_And_Recv(nws_Temp, "QUIT");
         }

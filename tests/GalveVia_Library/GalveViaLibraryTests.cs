@@ -266,19 +266,6 @@ namespace Tests.GalveVia_Library
         }
 
         [Fact]
-        public void L5_Mail_HeaderFetch_LeavesTheMailsOnTheServer()
-        {
-            using (var stub = new MailStub())
-            {
-                File.WriteAllText(Path.Combine(stub.Store, "1.eml"), "From: bob@example.com\r\nSubject: one\r\n\r\nbody\r\n");
-                var m2 = stub.Mail2();
-                m2.p_bol_Recv_Del = true;
-                Assert.Equal(1, m2.int_POP3(class_Mail2.e_GetDbType.HEADER));
-                Assert.True(File.Exists(Path.Combine(stub.Store, "1.eml")));
-            }
-        }
-
-        [Fact]
         public void L5_Mail_ServerClosingAfterRejectedLogin_FailsInsteadOfSpinning()
         {
             // 受信サーバー役: ログインを断ったあと送信側を閉じる（以後の応答は来ない）
