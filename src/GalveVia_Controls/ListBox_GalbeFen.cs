@@ -409,7 +409,8 @@ namespace GalveVia_Controls
         private void tsm_Delete_Click(object sender, System.EventArgs e)
         {
             //Nullならば
-            if (this.p_str_SelectionItemFileInfo == null) return;
+            // Checks the path, not the FileInfo, so that a selected folder can be deleted too.
+            if (this.p_str_SelectionItemFullPath == null) return;
 
             //選択位置を保持
             int int_Index = this.SelectedIndex;
@@ -420,7 +421,7 @@ namespace GalveVia_Controls
                 // Yes deletes permanently, No sends the item to the recycle bin, and Cancel or
                 // closing the dialog does nothing. The two delete calls differ only in their third
                 // argument.
-                switch (GalveVia.class_Standard_LorviDorFunction_Aggregate.dlr_MsgBox_YesNoCancel_Q(p_str_SelectionItemFileInfo.Name + "を完全に削除しますか？" + "\r\n" + "[いいえ]を選択した場合はごみ箱に送ります。", null, MessageBoxIcon.Question))
+                switch (GalveVia.class_Standard_LorviDorFunction_Aggregate.dlr_MsgBox_YesNoCancel_Q(System.IO.Path.GetFileName(p_str_SelectionItemFullPath) + "を完全に削除しますか？" + "\r\n" + "[いいえ]を選択した場合はごみ箱に送ります。", null, MessageBoxIcon.Question))
                 {
                     case DialogResult.Yes: //完全に削除する
                         if(GalveVia.class_Standard_LorviDorFunction_Aggregate.bol_File_And_Directory_Delete(p_str_SelectionItemFullPath, false, true, true))
@@ -509,6 +510,16 @@ namespace GalveVia_Controls
                 }
 
                 //同名ファイルの削除処理
+                // A same-name item is moved aside to str_Old, not deleted, and is deleted only after
+                // the copy succeeds. A cancelled size prompt or a failed copy puts it back.
+                string str_Old = null;
+                string str_Same = GalveVia.class_Standard_LorviDorFunction_Aggregate.str_EndBackSlash(GalveVia.class_Standard_LorviDorFunction_Aggregate.p_str_GetPath_DeskTop) + System.IO.Path.GetFileName(str_Target);
+                Action act_Restore = () =>
+                {
+                    if (str_Old == null) return;
+                    if (bol_IsFile) { System.IO.File.Delete(str_Same); System.IO.File.Move(str_Old, str_Same); }
+                    else { if (System.IO.Directory.Exists(str_Same)) System.IO.Directory.Delete(str_Same, true); System.IO.Directory.Move(str_Old, str_Same); }
+                };
                 if (bol_IsFile)
                 {
                     //ファイルならば
@@ -522,10 +533,9 @@ namespace GalveVia_Controls
                         //別タスクなどで上書きしようとしている可能性もあるため例外処理を行います。
                         try
                         {
-                            // The existing desktop file is removed now, before the size prompt and
-                            // the copy. Cancelling that prompt or a failed copy leaves no file of
-                            // that name on the desktop.
-                            System.IO.File.Delete(GalveVia.class_Standard_LorviDorFunction_Aggregate.str_EndBackSlash(GalveVia.class_Standard_LorviDorFunction_Aggregate.p_str_GetPath_DeskTop) + System.IO.Path.GetFileName(str_Target));                                                  
+                            // The existing desktop file is moved aside now, before the size prompt
+                            // and the copy, and restored if either does not go through.
+                            System.IO.File.Move(str_Same, str_Old = GalveVia.class_Standard_LorviDorFunction_Aggregate.str_Get_NotExistName_File(str_Same + ".old", "_", 9999));
                         }
                         catch(Exception ex)
                         {
@@ -553,12 +563,12 @@ namespace GalveVia_Controls
                         if (!GalveVia.class_Standard_LorviDorFunction_Aggregate.bol_MsgBox_OKCancel_Q("コピー元と同じ名前のフォルダが既にデスクトップに存在します。" + "\r\n" + "上書きしますか？", null, MessageBoxIcon.Question))
                             return;
 
-                        //削除してしまう
+                        //退避しておく（コピーが済んでから削除）
                         try
                         {
-                            // Recursive delete of the existing desktop folder. As with files, it
-                            // is gone even if the copy is later cancelled or fails.
-                            System.IO.Directory.Delete(GalveVia.class_Standard_LorviDorFunction_Aggregate.str_EndBackSlash(GalveVia.class_Standard_LorviDorFunction_Aggregate.p_str_GetPath_DeskTop) + System.IO.Path.GetFileName(str_Target), true);              
+                            // The existing desktop folder is moved aside as a whole. As with files,
+                            // it comes back if the copy is later cancelled or fails.
+                            System.IO.Directory.Move(str_Same, str_Old = GalveVia.class_Standard_LorviDorFunction_Aggregate.str_Get_NotExistName_File(str_Same + ".old", "_", 9999));
                         }
                         catch (Exception ex)
                         {
@@ -577,11 +587,14 @@ namespace GalveVia_Controls
                 {
                     //コピーするのに時間が結構かかるぞと確認する。
                     if (!GalveVia.class_Standard_LorviDorFunction_Aggregate.bol_MsgBox_OKCancel_Q("対象は100MBを超えているので" + "\r\n" + "時間がかかる可能性があります。" + "\r\n" + "\r\n" + "続行しますか？", null, MessageBoxIcon.Question))
-                        return;                    
+                    {
+                        act_Restore();
+                        return;
+                    }
                 }
 
                 // File.Copy below runs without overwrite and throws if the target still exists,
-                // which is why a same-name file was removed first. The target name is read again
+                // which is why a same-name file was moved aside first. The target name is read again
                 // from the current selection.
                 GalveVia.class_Developer_LorviDor.Console_Write("bol_IsFile : " + bol_IsFile.ToString(), (MethodBase)null);
 
@@ -599,14 +612,18 @@ namespace GalveVia_Controls
                         GalveVia.class_Standard_LorviDorFunction_Aggregate.CopyDirectory(str_Target, GalveVia.class_Standard_LorviDorFunction_Aggregate.p_str_GetPath_DeskTop + this.p_str_SelectionItemDirectoryInfo.Name);
                     }                    
 
+                    // Only now is the moved-aside item deleted.
+                    if (str_Old != null) { if (bol_IsFile) System.IO.File.Delete(str_Old); else System.IO.Directory.Delete(str_Old, true); }
+
                     //成功したメッセージ
                     GalveVia.class_Standard_LorviDorFunction_Aggregate.MsgBox_I("コピーしました。");
                 }
                 catch (Exception ex)
                 {
                     // Any exception from either copy ends up here. The success message shows only
-                    // when the copy returns normally.
+                    // when the copy returns normally; otherwise the moved-aside item is put back.
                     GalveVia.class_Developer_LorviDor.Console_Write("tsm_Copy_ItemToDesktop_Click", ex, (MethodBase)null);
+                    act_Restore();
                     GalveVia.class_Standard_LorviDorFunction_Aggregate.MsgBox_E("コピーに失敗しました。");                    
                 }
 
@@ -678,6 +695,13 @@ namespace GalveVia_Controls
             // Started in the constructor, the timer keeps ticking for the life of the control,
             // even while the list is empty.
             timer_ExistsCheck.Start();
+        }
+
+        //破棄するときはタイマーも止めて破棄します。
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) timer_ExistsCheck.Dispose();
+            base.Dispose(disposing);
         }
 
         //5秒ごとに存在チェックを行い、変化があれば再描画します。

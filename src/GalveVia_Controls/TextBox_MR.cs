@@ -109,7 +109,7 @@ namespace GalveVia_Controls
     {
         //コンストラクター
         //ただのカスタマイズです。
-        private TextBox_NumericOnly() : base()
+        public TextBox_NumericOnly() : base()
         {
             p_bol_Alphabet = false;
             p_bol_Numeric = true;                        

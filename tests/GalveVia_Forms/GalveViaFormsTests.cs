@@ -124,6 +124,20 @@ namespace Tests.GalveVia_Forms
             Assert.EndsWith(".txt", first);
         }
 
+        [Fact]
+        public void CommentDelete_NumbersBackupsOfSameNamedFilesFromDifferentSubfolders()
+        {
+            var src = TestEnv.NewDir("src");
+            var a = Write(Path.Combine(src, "x", "a.cs"), "int a; // x\n");
+            var b = Write(Path.Combine(src, "y", "a.cs"), "int b; // y\n");
+            var f = Open(new frm_CS_Comment_DELETE());
+            Drop(C<ListBox_GalbeFen>(f, "listb_source"), src);
+            Click(f, "btn_Run_Click");
+
+            Assert.Equal(new[] { "int a;", "int b;" }, new[] { File.ReadAllText(a).Trim(), File.ReadAllText(b).Trim() });
+            Assert.Equal(new[] { "int a; // x\n", "int b; // y\n" }, new[] { "a.cs", "a_1.cs" }.Select(n => File.ReadAllText(desktop + "/CS_Comment_DELETE/0/" + n)).OrderBy(t => t));
+        }
+
         // F2
         [Fact]
         public void DirFileInfo_ListsFolderSizesAndFileDetails_RefusesEmptyPath()
@@ -151,12 +165,44 @@ namespace Tests.GalveVia_Forms
             Assert.Equal("1", rows["b.cs.cs"][14]);   // CRLF の数
         }
 
+        [Fact]
+        public void DirFileInfo_SkipsALockedFile_TitleShowsAWorkerError()
+        {
+            var dir = TestEnv.NewDir("info");
+            var locked = Write(Path.Combine(dir, "locked.txt"), "x");
+            var free = Write(Path.Combine(dir, "free.txt"), "y");
+            var f = Open(new frm_Dir_File_InfoGet());
+            Drop(C<TextBox_GalbeFen>(f, "txt_path"), dir);
+            C<RadioButton>(f, "rdb_FIleInfo").Checked = true;
+            Func<bool> ended = () => f.Text.StartsWith("Success") || f.Text.StartsWith("Error");
+            using (new FileStream(locked, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Click(f, "btn_run_Click");
+                Until(ended);
+            }
+            Assert.StartsWith("Success", f.Text);
+            Assert.Contains(free + "\t", C<TextBox>(f, "txt_result").Text);
+            Assert.DoesNotContain(locked, C<TextBox>(f, "txt_result").Text);
+
+            // 一覧の後、行を作る前に消されたファイルで DoWork が例外を出す
+            foreach (var i in Enumerable.Range(0, 6)) Write(Path.Combine(dir, i + ".txt"), new string('x', 4 << 20));
+            var last = Directory.GetFiles(dir).Last();   // DoWork と同じ列挙順の最後
+            var total = typeof(frm_Dir_File_InfoGet).GetField("cls_int_Total", BindingFlags.NonPublic | BindingFlags.Instance);
+            f.Text = "";
+            Click(f, "btn_run_Click");
+            Until(() => (int)total.GetValue(f) > 0);
+            File.Delete(last);
+            Until(ended);
+            Assert.StartsWith("Error", f.Text);
+        }
+
         // F3
         [Fact]
         public void DispMonitorMessage_ShapesMessageWindowToText_AppliesColourAndTopMost_ClosesWithSettings()
         {
             var f = Open(new frm_DispMonitorMessage());
             var msg = Application.OpenForms.OfType<frm_DispMonitorMessage_Message>().Single();
+            Assert.NotEqual(-1, C<ComboBox>(f, "cmb_FontCollection").SelectedIndex);   // メイリオ が無ければ先頭のフォント
             C<TextBox>(f, "txt_DispMessage").Text = "I";
             float narrow = msg.Region.GetBounds(msg.CreateGraphics()).Width;
             C<TextBox>(f, "txt_DispMessage").Text = "IIIIII";
@@ -214,6 +260,23 @@ namespace Tests.GalveVia_Forms
             var items = C<TextBox>(f, "txt_Log_Item").Lines.Where(l => l != "").Select(l => l.Substring(l.IndexOf(']') + 1).Split(new[] { " -> " }, StringSplitOptions.None)).ToArray();
             Assert.Equal(new[] { a, b }, items.Select(i => i[0]).OrderBy(n => n));
             Assert.Equal(new[] { "a.txt", "a_1.txt.Redundant" }, items.Select(i => Path.GetFileName(i[1].Replace('\\', '/'))).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void FilesMergeRenameDelete_LogsARunWhoseCopyThrowsAsFailed()
+        {
+            var d1 = TestEnv.NewDir("m4");
+            var a = Write(Path.Combine(d1, "a.txt"), "a");
+            var f = Open(new frm_Files_MergeRenameDelete());
+            var log = C<TextBox>(f, "txt_Log_System");
+            C<TextBox>(f, "txt_Target_1").Text = d1;
+            C<RadioButton>(f, "rdb_Rename").Checked = true;
+            using (new FileStream(a, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Click(f, "btn_Run_Click");
+                Until(() => log.Text.Contains("Rename:完了") || log.Text.Contains("Rename:失敗"));
+            }
+            Assert.Contains("Rename:失敗", log.Text);
         }
 
         // F5
@@ -278,6 +341,19 @@ namespace Tests.GalveVia_Forms
             Assert.Equal("監視を終了しました。", C<Label>(f, "lbl_State").Text);
         }
 
+        [Fact]
+        public void WatchAndFileCopy_StartOnAMissingFolderThrows_NextStartWatches()
+        {
+            var f = Open(new frm_WatchAndFileCopy());
+            C<TextBox>(f, "txt_FromWatch").Text = Path.Combine(TestEnv.NewDir("watch"), "missing");
+            C<TextBox>(f, "txt_To").Text = TestEnv.NewDir("copies");
+            Assert.Throws<TargetInvocationException>(() => Click(f, "btn_Start_Click"));
+            C<TextBox>(f, "txt_FromWatch").Text = TestEnv.NewDir("watch");
+            Click(f, "btn_Start_Click");
+            Assert.Equal("監視を開始しました。", C<Label>(f, "lbl_State").Text);
+            Click(f, "btn_Stop_Click");
+        }
+
         // F8
         [Fact]
         public void WaitForm_CoversTheScreen_SpinnerCentredAndAnimating()
@@ -321,6 +397,20 @@ namespace Tests.GalveVia_Forms
             Assert.Equal(right, label.Right);
         }
 
+        [Fact]
+        public void DelegateProgress_DialogResultIsOkWhenTheActionEnds_AbortWhenItThrows()
+        {
+            DialogResult Run(Action act)
+            {
+                var f = new frm_delegate_Progress(1);
+                forms.Add(f);
+                f.Shown += (s, e) => f.fn_delegateStart(act);
+                return f.ShowDialog();
+            }
+            Assert.Equal(DialogResult.OK, Run(() => { }));
+            Assert.Equal(DialogResult.Abort, Run(() => throw new IOException("x")));
+        }
+
         // F10
         [Fact]
         public void ListBoxGalbeFen_MenuOpensCopiesAndDeletes_TextBoxTakesFirstDroppedPath()
@@ -362,6 +452,42 @@ namespace Tests.GalveVia_Forms
             Assert.False(File.Exists(f1) || File.Exists(f2));
             Assert.Equal("two", File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("XDG_DATA_HOME"), "Trash", "files", "f2.txt")));
             Assert.Equal(new object[] { Path.GetFileName(dir) }, lst.Items.Cast<object>());
+        }
+
+        [Fact]
+        public void ListBoxGalbeFen_FailedCopyToDesktop_KeepsTheSameNamedFileAndFolder()
+        {
+            var dir = TestEnv.NewDir("lst");
+            var file = Write(Path.Combine(dir, "f.txt"), "new");
+            var inSub = Write(Path.Combine(dir, "d", "g.txt"), "new");
+            Write(Path.Combine(desktop, "f.txt"), "old");
+            Write(Path.Combine(desktop, "d", "g.txt"), "old");
+            var lst = new ListBox_GalbeFen();
+            Open(new Form()).Controls.Add(lst);
+            Drop(lst, file, Path.Combine(dir, "d"));
+            List<string> CopyToDesktop(int i) { lst.SelectedIndex = i; return Answer(DialogResult.OK, () => Call(lst, "tsm_Copy_ItemToDesktop_Click", lst, EventArgs.Empty)); }
+
+            using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            using (new FileStream(inSub, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.Contains("コピーに失敗しました。", CopyToDesktop(0));
+                Assert.Contains("コピーに失敗しました。", CopyToDesktop(1));
+            }
+            Assert.Equal(new[] { "old", "old" }, new[] { "f.txt", "d/g.txt" }.Select(n => File.ReadAllText(Path.Combine(desktop, n))));
+            Assert.Single(Directory.GetFiles(Path.Combine(desktop, "d")));
+
+            Assert.Contains("コピーしました。", CopyToDesktop(0));   // 上書きが済めば退避した元は消える
+            Assert.Equal("new", File.ReadAllText(Path.Combine(desktop, "f.txt")));
+            Assert.Equal(new[] { "d", "f.txt" }, Directory.GetFileSystemEntries(desktop).Select(Path.GetFileName).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void TextBoxNumericOnly_CreatedFromItsType_KeepsOnlyDigits()
+        {
+            var box = (TextBox)Activator.CreateInstance(typeof(TextBox_NumericOnly));   // デザイナや例と同じく型から作る
+            Open(new Form()).Controls.Add(box);
+            box.Text = "12a3";
+            Assert.Equal("123", box.Text);
         }
 
         // L13：ESC で閉じる、比率でのリサイズ、中央寄せ

@@ -147,7 +147,9 @@ namespace GalveVia.forms
                 //ファイルサイズ記録
                 stb_Log.Append(new FileInfo(str_path).Length);
                 //コピー
-                System.IO.File.Copy(str_path, str_new_Path + Path.GetFileName(str_path));
+                // Sources are copied flat, so a same name from another subfolder gets a number
+                // (a.cs, a_1.cs, ...).
+                System.IO.File.Copy(str_path, GalveVia.class_Standard_LorviDorFunction_Aggregate.str_Get_NotExistName_File(str_new_Path + Path.GetFileName(str_path), "_", 9999));
 
                 //ファイル内容読み取り
                 str_Buf = "";

@@ -131,14 +131,14 @@ namespace GalveVia.forms
                             str_FullPath_for_CutTop.Substring(0,
                                 str_FullPath_for_CutTop.IndexOf(Path.DirectorySeparatorChar)) : "";
                         string str_All = "";
-                        // The whole file is read as text, so the Length column counts characters
-                        // after decoding, not bytes on disk.
-                        using (StreamReader a2 = new StreamReader(str))
-                        {
-                            str_All = a2.ReadToEnd();
-                        }
                         try
                         {
+                            // The whole file is read as text, so the Length column counts characters
+                            // after decoding, not bytes on disk.
+                            using (StreamReader a2 = new StreamReader(str))
+                            {
+                                str_All = a2.ReadToEnd();
+                            }
                             cls_strb.AppendLine(str_AddTab(
                                 a.FullName, a.FullName.Length, LengthB(a.FullName),
                                 str_FullPath_for_CutTop,
@@ -173,11 +173,12 @@ namespace GalveVia.forms
             {
                 this.Text = String.Format("Executing... ({0}/{1})", cls_int_Count, cls_int_Total);
             };
-            // The text box is filled only once, after every row has been built.
+            // The text box is filled only once, when the run ends. If the worker threw, the rows
+            // built so far are shown and the title gives the error instead of Success.
             cls_bgw.RunWorkerCompleted += (ss, ee) =>
             {
                 txt_result.Text = cls_strb.ToString();
-                this.Text = "Success. " + DateTime.Now.ToString("yyyy/M/d HH:mm:ss");
+                this.Text = (ee.Error == null ? "Success. " : "Error. " + ee.Error.Message + " ") + DateTime.Now.ToString("yyyy/M/d HH:mm:ss");
             };
             cls_bgw.RunWorkerAsync();
         }

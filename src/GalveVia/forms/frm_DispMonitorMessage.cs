@@ -43,8 +43,9 @@ namespace GalveVia.forms
                 if (b.IsStyleAvailable(FontStyle.Regular))
                     using (Font c = new Font(b, 8))
                         cmb_FontCollection.Items.Add(c.Name);
-            // If this font is not installed, FindString returns -1 and nothing is selected.
-            cmb_FontCollection.SelectedIndex = cmb_FontCollection.FindString("メイリオ");
+            // If this font is not installed, FindString returns -1 and the first font is selected
+            // instead, so SetStyle never builds a font family from an empty name.
+            cmb_FontCollection.SelectedIndex = Math.Max(0, cmb_FontCollection.FindString("メイリオ"));
 
             // The step is 8 up to 104, then 4: 8, 16, …, 96, 104, 108, …, 300.
             for (int i = 8; i <= 300; i += (i > 100) ? 4 : 8) cmb_FontSize.Items.Add(i);
@@ -85,12 +86,16 @@ namespace GalveVia.forms
             // expects.
             int int_FontStyle = (int)((DataRowView)cmb_FontStyle.Items[cmb_FontStyle.SelectedIndex])["Index"];
 
-            GraphicsPath a = new GraphicsPath();
-            a.AddString(txt_DispMessage.Text, new FontFamily(cmb_FontCollection.Text), int_FontStyle,
-                int_Parse(cmb_FontSize.Text), new Point(0, 0), StringFormat.GenericDefault);
+            // Both are disposed after each call; the Region built from the path keeps its own copy.
+            using (GraphicsPath a = new GraphicsPath())
+            using (FontFamily b = new FontFamily(cmb_FontCollection.Text))
+            {
+                a.AddString(txt_DispMessage.Text, b, int_FontStyle,
+                    int_Parse(cmb_FontSize.Text), new Point(0, 0), StringFormat.GenericDefault);
 
-            // The outline of the text becomes the shape of the message window.
-            f.SetStyle(a, cmb_Colors.SelectedItem.Color, chk_TopMost.Checked);
+                // The outline of the text becomes the shape of the message window.
+                f.SetStyle(a, cmb_Colors.SelectedItem.Color, chk_TopMost.Checked);
+            }
 
         }
 

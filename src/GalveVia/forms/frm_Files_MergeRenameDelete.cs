@@ -276,7 +276,8 @@ namespace GalveVia.forms
             };
             cls_bgw_Run.RunWorkerCompleted += (ss, _RunWorkerCompletedEventArgs) =>
             {
-                fn_SystemLog(str_fnName + ":完了");
+                // A copy that threw ends the run there, so the log says it failed and why.
+                fn_SystemLog(str_fnName + (_RunWorkerCompletedEventArgs.Error == null ? ":完了" : ":失敗 " + _RunWorkerCompletedEventArgs.Error.Message));
             };
             cls_bgw_Run.RunWorkerAsync();
         }

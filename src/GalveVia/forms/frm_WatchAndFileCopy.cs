@@ -51,10 +51,10 @@ namespace GalveVia.forms
                 return;
             }
 
-            watcher = new FileSystemWatcher();
+            // The folder is given to the constructor, so an empty or missing folder throws before
+            // the field is set and a later start is not refused.
+            watcher = new FileSystemWatcher(txt_FromWatch.Text);
             d = 0;
-
-            watcher.Path = txt_FromWatch.Text;
 
             // Ends in a backslash because file names are appended by plain string concatenation.
             str_ToPath = System.IO.Path.Combine(txt_To.Text, "frm_WatchAndFileCopy", System.DateTime.Now.ToString("yyyyMMddHHmmssfff")) + @"\";

@@ -162,7 +162,9 @@ namespace GalveVia.forms
             });
             bgw_Run.RunWorkerCompleted += new RunWorkerCompletedEventHandler((ss, _RunWorkerCompletedEventArgs) =>
             {
-                // Runs whether the action finished or threw; the Error is not examined.
+                // Runs whether the action finished or threw. DialogResult tells the caller which:
+                // OK when it finished, Abort when it threw.
+                this.DialogResult = _RunWorkerCompletedEventArgs.Error == null ? DialogResult.OK : DialogResult.Abort;
                 this.Close();
                 //フォームを閉じる
             });
