@@ -25,15 +25,14 @@ namespace EvdaFen
                 var EDIDirPath = class_Path_And_Name.Dir.CreateHardEDI();
 
                 // CryptCtrl クラスのコンストラクタを呼び出し
-                var obj1 = (CryptCtrl)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("B334A80E-E2CC-11D5-9B41-00004C97C718")));
+                var cryptCtrl = (CryptCtrl)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("B334A80E-E2CC-11D5-9B41-00004C97C718")));
 
                 // 初期化処理
-                obj1.Init(class_Path_And_Name.GetRegistory.JalleLio.InstallPath,
+                cryptCtrl.Init(class_Path_And_Name.GetRegistory.JalleLio.InstallPath,
                           EDIDirPath,
                           class_Path_And_Name.Dir.Etrade);
 
-                // The COM result is passed on as text with the fixed code 252.
-                class_Developer_LorviDor.DosFLDM(obj1.CheckDataExpFile(Target).ToString(), 252);
+                class_Developer_LorviDor.DosFLDM(cryptCtrl.CheckDataExpFile(Target).ToString());
             }
             catch (Exception e)
             {

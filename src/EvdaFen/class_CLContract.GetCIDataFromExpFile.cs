@@ -45,10 +45,7 @@ namespace EvdaFen
                     {
                         sw.Write(this_value);
                     }
-                    {
-                        string xa = name + ":" + this_value;
-                        class_Developer_LorviDor.DosFLDM(xa, 284);
-                    }
+                    class_Developer_LorviDor.DosFLDM(name + ":" + this_value);
                 };
                 {
                     put("get_info", ci_info.get_info());
