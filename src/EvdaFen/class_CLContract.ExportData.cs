@@ -36,7 +36,7 @@ namespace EvdaFen
                     class_Path_And_Name.Dir.Etrade);
                 dynamic info = cryptCtrl.GetCIDataFromClearFile(Target);
                 dynamic result = cryptCtrl.ExportData(Target, "2017-02-02", "2017-02-03", "hoge1@sample.example", "hoge2@sample.example");
-                Action<string, string> f = (s1, s2) =>
+                Action<string, string> outfile = (s1, s2) =>
                 {
                     LOG(" *** " + s1 + " ***\r\n" + s2);
                     // Opened in append mode, so repeated runs add to each step's file rather than
@@ -47,8 +47,8 @@ namespace EvdaFen
                     }
                     DosFLDM(s1 + ":" + s2);
                 };
-                f("ExportData", result);
-                f("Terminate", info.Terminate());
+                outfile("ExportData", result);
+                outfile("Terminate", info.Terminate());
             }
             catch (Exception e)
             {

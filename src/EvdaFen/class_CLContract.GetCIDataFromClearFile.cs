@@ -29,13 +29,13 @@ namespace EvdaFen
 
                 // CreateInstance fails with a COMException when this CLSID is not registered on
                 // the machine.
-                CLCONTRACTLib.CryptCtrl dynAPI =
+                CLCONTRACTLib.CryptCtrl cryptCtrl =
                      (CLCONTRACTLib.CryptCtrl)Activator.CreateInstance(
                          Type.GetTypeFromCLSID(new Guid("B334A80E-E2CC-11D5-9B41-00004C97C718")));
-                dynAPI.Init(class_Path_And_Name.GetRegistory.JalleLio.InstallPath, dir, class_Path_And_Name.Dir.Etrade);
-                // dest is dynamic, so each get_ call below binds at run time, and a missing member
+                cryptCtrl.Init(class_Path_And_Name.GetRegistory.JalleLio.InstallPath, dir, class_Path_And_Name.Dir.Etrade);
+                // ci_info is dynamic, so each get_ call below binds at run time, and a missing member
                 // throws into the catch.
-                dynamic dest = dynAPI.GetCIDataFromClearFile(Target); //取得処理の呼出し
+                dynamic ci_info = cryptCtrl.GetCIDataFromClearFile(Target); //取得処理の呼出し
 
                 //■(CLCONTRACT本体が取得できない、取得してくれない項目)入力
                 //キャンセル電文が正常にパースされていない疑惑により、ログ採取
@@ -51,24 +51,24 @@ namespace EvdaFen
                 };
 
                 //(1)CLCONTRACT本体が不正確
-                outfile("get_info", dest.get_info());
-                outfile("get_data", dest.get_data());
-                outfile("get_header", dest.get_header());
-                outfile("get_recvdate", dest.get_recvdate());
-                outfile("get_savedate", dest.get_savedate());
-                outfile("get_outputdate", dest.get_outputdate());
-                outfile("get_fromaddress", dest.get_fromaddress());
-                outfile("get_toaddress", dest.get_toaddress());
-                outfile("get_createdate", dest.get_createdate());
-                outfile("get_bpid", dest.get_bpid());
-                outfile("get_sender", dest.get_sender());
-                outfile("get_receiver", dest.get_receiver());
-                outfile("get_tecfolder", dest.get_tecfolder());
-                outfile("get_clearfile", dest.get_clearfile());
+                outfile("get_info", ci_info.get_info());
+                outfile("get_data", ci_info.get_data());
+                outfile("get_header", ci_info.get_header());
+                outfile("get_recvdate", ci_info.get_recvdate());
+                outfile("get_savedate", ci_info.get_savedate());
+                outfile("get_outputdate", ci_info.get_outputdate());
+                outfile("get_fromaddress", ci_info.get_fromaddress());
+                outfile("get_toaddress", ci_info.get_toaddress());
+                outfile("get_createdate", ci_info.get_createdate());
+                outfile("get_bpid", ci_info.get_bpid());
+                outfile("get_sender", ci_info.get_sender());
+                outfile("get_receiver", ci_info.get_receiver());
+                outfile("get_tecfolder", ci_info.get_tecfolder());
+                outfile("get_clearfile", ci_info.get_clearfile());
 
                 // Terminate must come after every get_ call, because it releases the parsed
                 // result; its return value is logged like the fields.
-                outfile("Terminate", dest.Terminate()); //取得処理の破棄
+                outfile("Terminate", ci_info.Terminate()); //取得処理の破棄
             }
             catch (Exception exception)
             {

@@ -27,9 +27,9 @@ namespace EvdaFen
                     return;
                 }
 
-                CLCONTRACTLib.CryptCtrl vbObj = new CLCONTRACTLib.CryptCtrl();
+                CLCONTRACTLib.CryptCtrl cryptCtrl = new CLCONTRACTLib.CryptCtrl();
 
-                vbObj.Init(
+                cryptCtrl.Init(
                     ValdaLor.class_Path_And_Name.GetRegistory.JalleLio.InstallPath,
                     tempDir,
                     ValdaLor.class_Path_And_Name.Dir.Etrade
@@ -37,13 +37,13 @@ namespace EvdaFen
 
                 // The result is dynamic, so each getter is bound at run time; a missing or renamed
                 // member throws a binder exception, which the catch below reports.
-                dynamic retCI = vbObj.GetCIDataFromInterFile(Target);
+                dynamic retCI = cryptCtrl.GetCIDataFromInterFile(Target);
 
                 //情報APIに連携
 
                 // The writer opens in append mode, so repeated runs add to the same per-field file
                 // rather than replacing it.
-                Action<string, string> info_stub = (s1, s2) =>
+                Action<string, string> outfile = (s1, s2) =>
                 {
                     LOG(" *** " + s1 + " ***" + "\r\n" + s2);
                     using (System.IO.StreamWriter sw = new System.IO.StreamWriter(
@@ -57,37 +57,37 @@ namespace EvdaFen
                     GalveVia.class_Developer_LorviDor.DosFLDM(s1 + ":" + s2);
                 };
 
-                info_stub("get_info", retCI.get_info());
+                outfile("get_info", retCI.get_info());
 
-                info_stub("get_data", retCI.get_data());
+                outfile("get_data", retCI.get_data());
 
-                info_stub("get_header", retCI.get_header());
+                outfile("get_header", retCI.get_header());
 
-                info_stub("get_recvdate", retCI.get_recvdate());
+                outfile("get_recvdate", retCI.get_recvdate());
 
-                info_stub("get_savedate", retCI.get_savedate());
+                outfile("get_savedate", retCI.get_savedate());
 
-                info_stub("get_outputdate", retCI.get_outputdate());
+                outfile("get_outputdate", retCI.get_outputdate());
 
-                info_stub("get_fromaddress", retCI.get_fromaddress());
+                outfile("get_fromaddress", retCI.get_fromaddress());
 
-                info_stub("get_toaddress", retCI.get_toaddress());
+                outfile("get_toaddress", retCI.get_toaddress());
 
-                info_stub("get_createdate", retCI.get_createdate());
+                outfile("get_createdate", retCI.get_createdate());
 
-                info_stub("get_bpid", retCI.get_bpid());
+                outfile("get_bpid", retCI.get_bpid());
 
-                info_stub("get_sender", retCI.get_sender());
+                outfile("get_sender", retCI.get_sender());
 
-                info_stub("get_receiver", retCI.get_receiver());
+                outfile("get_receiver", retCI.get_receiver());
 
-                info_stub("get_tecfolder", retCI.get_tecfolder());
+                outfile("get_tecfolder", retCI.get_tecfolder());
 
-                info_stub("get_clearfile", retCI.get_clearfile());
+                outfile("get_clearfile", retCI.get_clearfile());
 
                 // Terminate is called last because every getter above reads from the same object;
                 // its return value is logged like the others.
-                info_stub("Terminate", retCI.Terminate());
+                outfile("Terminate", retCI.Terminate());
             }
             catch (Exception e) //.NET例外キャッチ
             {

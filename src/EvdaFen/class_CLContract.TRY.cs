@@ -35,10 +35,10 @@ namespace EvdaFen {
         public static void hoge2() {
             // Creates the COM component from its fixed CLSID. CreateInstance fails if that class
             // is not registered on the machine.
-            CLCONTRACTLib.CryptCtrl ccc = (CLCONTRACTLib.CryptCtrl)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("B334A80E-E2CC-11D5-9B41-00004C97C718")));
-            string INTERFILE_DIR_NAME = Dir.CreateHardEDI();
+            CLCONTRACTLib.CryptCtrl cryptCtrl = (CLCONTRACTLib.CryptCtrl)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("B334A80E-E2CC-11D5-9B41-00004C97C718")));
+            string str_EDI_Dir = Dir.CreateHardEDI();
             // Init runs before any check or extraction call on the component.
-            ccc.Init(GetRegistory.JalleLio.InstallPath, INTERFILE_DIR_NAME, Dir.Etrade);
+            cryptCtrl.Init(GetRegistory.JalleLio.InstallPath, str_EDI_Dir, Dir.Etrade);
             GalveVia.class_Developer_LorviDor.DosFLDM("@");
 
             string FILE_NAME = @"C:\_3rdMailFile_MultiPert.txt";
@@ -50,9 +50,9 @@ namespace EvdaFen {
                 str_Exp = sr.ReadToEnd();
             }
             GalveVia.class_Developer_LorviDor.DosFLDM("@");
-            GalveVia.class_Developer_LorviDor.DosFLDM("a.CheckDataInterFile(str_Exp):" + ccc.CheckDataInterFile(str_Exp).ToString());
+            GalveVia.class_Developer_LorviDor.DosFLDM("a.CheckDataInterFile(str_Exp):" + cryptCtrl.CheckDataInterFile(str_Exp).ToString());
             GalveVia.class_Developer_LorviDor.DosFLDM("@");
-            ccc.GetCIDataFromInterFile(str_Exp).ToString();
+            cryptCtrl.GetCIDataFromInterFile(str_Exp).ToString();
             GalveVia.class_Developer_LorviDor.DosFLDM("@");
         }
     }
