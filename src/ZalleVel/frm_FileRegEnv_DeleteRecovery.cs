@@ -42,8 +42,8 @@ namespace ZalleVel {
 
     private void frm_FileRegEnv_DeleteRecovery_Load(object sender, EventArgs e) {
       class_From_Control_DefaultSettings.this_ESC_Close(this);
-      Control_Resize_SizeLocation_Change F = new Control_Resize_SizeLocation_Change(this);
-      F.Add_HW(this.txt_Result, 1);
+      Control_Resize_SizeLocation_Change cls_Resize = new Control_Resize_SizeLocation_Change(this);
+      cls_Resize.Add_HW(this.txt_Result, 1);
     }
 
     private void frm_FileRegEnv_DeleteRecovery_Shown(object sender, EventArgs e) {
@@ -130,7 +130,7 @@ namespace ZalleVel {
     private void fn_FileDelete() {
       #region Navi_SecureWare
       // Sibling of the install folder, e.g. C:\JalleLio gives C:\JalleLio_SecureWare.
-      string dirNavi_SecureWare = @class_Path_And_Name.GetRegistory.JalleLio.InstallPath + "_SecureWare";
+      string dirNavi_SecureWare = class_Path_And_Name.GetRegistory.JalleLio.InstallPath + "_SecureWare";
 
       strb.AppendLine("{0}【(Navi)_SecureWareフォルダの確認/削除処理開始】", t);
       // Without admin rights the folder is neither listed nor deleted.
@@ -219,10 +219,10 @@ namespace ZalleVel {
         System.Data.DataTable dt = class_GetDefaultDB.GetData_CurrentVersion_Uninstall();
         strb.AppendLine("{0}プログラム数：{1}", t, dt.Rows.Count);
         // An entry counts only when both DisplayName and Publisher match.
-        EnumerableRowCollection<DataRow> con = dt.AsEnumerable().Where(w => bol_Including(w.Field<string>("DisplayName"), @"電子入札対応システム") && bol_Including(w.Field<string>("Publisher"), @"NEC")).Select(s => s);
-        if (con.Count() > 0) {
+        EnumerableRowCollection<DataRow> rowsElectronicBid = dt.AsEnumerable().Where(w => bol_Including(w.Field<string>("DisplayName"), @"電子入札対応システム") && bol_Including(w.Field<string>("Publisher"), @"NEC"));
+        if (rowsElectronicBid.Count() > 0) {
           #region 存在
-          foreach (DataRow dr in con) {
+          foreach (DataRow dr in rowsElectronicBid) {
             strb.AppendLine("{0}電子入札対応システム情報", t);
             strb.AppendLine("{0}GUID            : {1}", t, dr["GUID"]);
             strb.AppendLine("{0}DisplayName     : {1}", t, dr["DisplayName"]);
