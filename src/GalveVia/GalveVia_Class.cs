@@ -185,11 +185,11 @@ namespace GalveVia
             this.list_str_GatewayAddress = new System.Collections.Generic.List<string>();
             this.list_str_WinsServersAddress = new System.Collections.Generic.List<string>();
 
-            foreach (System.Net.NetworkInformation.UnicastIPAddressInformation array in ip.UnicastAddresses)
+            foreach (System.Net.NetworkInformation.UnicastIPAddressInformation unicastAddress in ip.UnicastAddresses)
             {
-              this.list_str_Address.Add(array.Address.ToString());
+              this.list_str_Address.Add(unicastAddress.Address.ToString());
               // Address and mask lists are filled in pairs, so equal indexes belong together.
-              this.list_str_IPv4Mask.Add(array.IPv4Mask.ToString());
+              this.list_str_IPv4Mask.Add(unicastAddress.IPv4Mask.ToString());
             }
             foreach (System.Net.IPAddress address in ip.DnsAddresses)
             {
