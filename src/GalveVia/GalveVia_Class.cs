@@ -199,13 +199,13 @@ namespace GalveVia
             {
               this.list_str_DhcpServerAddress.Add(address.ToString());
             }
-            foreach (var item2 in ip.GatewayAddresses)
+            foreach (var gateway in ip.GatewayAddresses)
             {
-              this.list_str_GatewayAddress.Add(item2.ToString());
+              this.list_str_GatewayAddress.Add(gateway.ToString());
             }
-            foreach (System.Net.IPAddress item2 in ip.WinsServersAddresses)
+            foreach (System.Net.IPAddress address in ip.WinsServersAddresses)
             {
-              this.list_str_WinsServersAddress.Add(item2.ToString());
+              this.list_str_WinsServersAddress.Add(address.ToString());
             }
           }
 
