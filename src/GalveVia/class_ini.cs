@@ -123,8 +123,7 @@ namespace GalveVia
                 // last counted char leaves "A\0B" to split. Example: sections A and B give
                 // "A\0B\0\0" and a return of 4. A return of 0 (no sections, no keys or no file)
                 // makes the count -1, which throws and yields the empty array.
-                string[] strA_Sec = Encoding.Default.GetString(byteA_Ret, 0, (int)uint_Ret - 1).Split('\0');
-                return strA_Sec;
+                return Encoding.Default.GetString(byteA_Ret, 0, (int)uint_Ret - 1).Split('\0');
             }
             catch (Exception ex)
             {
