@@ -144,13 +144,13 @@ namespace GalveVia
             var str_Value = new StringBuilder(1024);
             // An empty default means a missing key and a key set to "" both return "". Values over
             // 1023 chars are truncated.
-            uint uint_Ret = GetPrivateProfileString(str_Section, str_Key, "", str_Value, Convert.ToUInt32(str_Value.Capacity), p_str_ini_FullPath);
+            GetPrivateProfileString(str_Section, str_Key, "", str_Value, Convert.ToUInt32(str_Value.Capacity), p_str_ini_FullPath);
             return str_Value.ToString();
         }
         public string str_getValue(string str_Key)
         {
             var str_Value = new StringBuilder(1024);
-            uint uint_Ret = GetPrivateProfileString(p_str_Section, str_Key, "", str_Value, Convert.ToUInt32(str_Value.Capacity), p_str_ini_FullPath);
+            GetPrivateProfileString(p_str_Section, str_Key, "", str_Value, Convert.ToUInt32(str_Value.Capacity), p_str_ini_FullPath);
             return str_Value.ToString();
 
         }
