@@ -162,7 +162,7 @@ namespace GalveVia
         /// <param name="str_Section">取得セクション</param>
         /// <param name="str_Key">取得キー</param>
         /// <returns>指定したセクション-キーに対する値</returns>
-        public int int_getValue(string str_Section, string str_Key) { return int_Parse((double)GetPrivateProfileInt(str_Section, str_Key, 0, p_str_ini_FullPath)); }
+        public int int_getValue(string str_Section, string str_Key) { return int_Parse(GetPrivateProfileInt(str_Section, str_Key, 0, p_str_ini_FullPath)); }
         public int int_getValue(string str_Key) { return int_getValue(p_str_Section, str_Key); }
         #endregion get
 
