@@ -382,10 +382,10 @@ namespace GalveVia
 
                 //target_iniを検索
                 var tmp = from System.Data.DataRow row in dttb_Tag_ini.AsEnumerable()
-                          select new { row, Section = row.Field<string>("Section") } into a
-                          select new { a, Key = a.row.Field<string>("Key") } into a
-                          where a.a.Section == str_b_s && a.Key == str_b_k
-                          select a.a.row;
+                          let Section = row.Field<string>("Section")
+                          let Key = row.Field<string>("Key")
+                          where Section == str_b_s && Key == str_b_k
+                          select row;
 
 
                 System.Data.DataRow[] drA = tmp.ToArray();
