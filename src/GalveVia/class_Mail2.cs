@@ -243,9 +243,9 @@ namespace GalveVia
 
             #region SetDataTable
             string[] row_text_list = class_Standard_LorviDorFunction_Aggregate.strA_GetLine(list);
-            foreach (string button in row_text_list)
+            foreach (string row_text in row_text_list)
             {
-                string[] column_list = button.Split(' ');
+                string[] column_list = row_text.Split(' ');
                 if (column_list.Length == 2)
                 {
                     MailRow new_Mail_Row = dttb_Mail.NewMailRow();
@@ -297,76 +297,76 @@ namespace GalveVia
             bool subject = false;
             bool from = false;
             bool to = false;
-            foreach (string button in headerA)
+            foreach (string line in headerA)
             {
                 #region Subject
-                if (button.IndexOf("Subject: ") == 0)
+                if (line.IndexOf("Subject: ") == 0)
                 {
                     subject = true;
                     from = false;
                     to = false;
-                    new_Mail_Row.subject = str_DecodeEncodedWordValue(class_Standard_LorviDorFunction_Aggregate.Delete(button, "Subject: "));
+                    new_Mail_Row.subject = str_DecodeEncodedWordValue(class_Standard_LorviDorFunction_Aggregate.Delete(line, "Subject: "));
                 }
                 else
                 {
                     if (subject)
                     {
-                        if (button.IndexOf(" =") == 0 || button.IndexOf("\t=") == 0 || (button.IndexOf(" ") == 0 && button.IndexOf(": ") == -1))
-                            new_Mail_Row.subject += str_DecodeEncodedWordValue(button.Substring(button.IndexOf("=?") == 1 ? 1 : 0));
+                        if (line.IndexOf(" =") == 0 || line.IndexOf("\t=") == 0 || (line.IndexOf(" ") == 0 && line.IndexOf(": ") == -1))
+                            new_Mail_Row.subject += str_DecodeEncodedWordValue(line.Substring(line.IndexOf("=?") == 1 ? 1 : 0));
                         else
                             subject = false;
                     }
                 }
                 #endregion
                 #region From
-                if (button.IndexOf("From: ") == 0)
+                if (line.IndexOf("From: ") == 0)
                 {
                     subject = false;
                     from = true;
                     to = false;
-                    new_Mail_Row.from = str_DecodeEncodedWordValue(class_Standard_LorviDorFunction_Aggregate.Delete(button, "From: "));
+                    new_Mail_Row.from = str_DecodeEncodedWordValue(class_Standard_LorviDorFunction_Aggregate.Delete(line, "From: "));
                 }
                 else
                 {
                     if (from)
                     {
-                        if (button.IndexOf(" =") == 0 || (button.IndexOf(" ") == 0 && button.IndexOf(": ") == -1))
-                            new_Mail_Row.from += str_DecodeEncodedWordValue(button.Substring(button.IndexOf("=?") == 1 ? 1 : 0));
+                        if (line.IndexOf(" =") == 0 || (line.IndexOf(" ") == 0 && line.IndexOf(": ") == -1))
+                            new_Mail_Row.from += str_DecodeEncodedWordValue(line.Substring(line.IndexOf("=?") == 1 ? 1 : 0));
                         else
                             from = false;
                     }
                 }
                 #endregion
                 #region To
-                if (button.IndexOf("To: ") == 0)
+                if (line.IndexOf("To: ") == 0)
                 {
                     subject = false;
                     from = false;
                     to = true;
-                    new_Mail_Row.to = str_DecodeEncodedWordValue(class_Standard_LorviDorFunction_Aggregate.Delete(button, "To: "));
+                    new_Mail_Row.to = str_DecodeEncodedWordValue(class_Standard_LorviDorFunction_Aggregate.Delete(line, "To: "));
                 }
                 else
                 {
                     if (to)
                     {
-                        if (button.IndexOf(" =") == 0 || (button.IndexOf(" ") == 0 && button.IndexOf(": ") == -1))
-                            new_Mail_Row.to += str_DecodeEncodedWordValue(button.Substring(button.IndexOf("=?") == 1 ? 1 : 0));
+                        if (line.IndexOf(" =") == 0 || (line.IndexOf(" ") == 0 && line.IndexOf(": ") == -1))
+                            new_Mail_Row.to += str_DecodeEncodedWordValue(line.Substring(line.IndexOf("=?") == 1 ? 1 : 0));
                         else
                             to = false;
                     }
                 }
                 #endregion
                 #region MIME Version
-                if (button.ToLower().IndexOf("MIME-Version: ".ToLower()) == 0)
+                if (line.ToLower().IndexOf("MIME-Version: ".ToLower()) == 0)
                 {
-                    new_Mail_Row.mime = button.Substring(14);
+                    new_Mail_Row.mime = line.Substring(14);
                 }
                 #endregion
                 #region Date
 
-                if (button.IndexOf("Date: ") == 0)
+                if (line.IndexOf("Date: ") == 0)
                 {
-                    new_Mail_Row.date = class_Standard_LorviDorFunction_Aggregate.dtt_Parse(class_Standard_LorviDorFunction_Aggregate.Delete(button, "Date: "));
+                    new_Mail_Row.date = class_Standard_LorviDorFunction_Aggregate.dtt_Parse(class_Standard_LorviDorFunction_Aggregate.Delete(line, "Date: "));
                 }
                 #endregion
             }   //header
