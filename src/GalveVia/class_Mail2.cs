@@ -237,7 +237,7 @@ namespace GalveVia
         private void POP3_LIST(NetworkStream nws_Temp)
         {
             fn_nws_Send_And_Recv(nws_Temp, "NOOP");
-            string str_Get = fn_nws_Send_And_Recv(nws_Temp, "STAT");
+            fn_nws_Send_And_Recv(nws_Temp, "STAT");
             string list = fn_nws_Send_And_Recv(nws_Temp, "LIST", true);
             fn_nws_Send_And_Recv(nws_Temp, "QUIT");
 
