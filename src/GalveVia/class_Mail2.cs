@@ -121,10 +121,7 @@ namespace GalveVia
         public string DecodeQuotedPrintable(string value)
         {
             //Attachmentクラスのコードを利用
-            System.Net.Mail.Attachment a =
-                System.Net.Mail.Attachment.CreateAttachmentFromString("", value);
-
-            return a.Name;
+            return System.Net.Mail.Attachment.CreateAttachmentFromString("", value).Name;
         }
 
 
