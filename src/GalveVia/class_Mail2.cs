@@ -587,21 +587,21 @@ namespace GalveVia
 
                 if (str_Command.IndexOf("\r\n") != -1)
                 {
-                    int int_Header = class_Standard_LorviDorFunction_Aggregate.LengthB(class_Developer_LorviDor.APP_Title + "> ");
-                    string str_Header = "";
-                    for (int i = 0; i < int_Header; i++)
-                        str_Header += " ";
+                    int int_Length = class_Standard_LorviDorFunction_Aggregate.LengthB(class_Developer_LorviDor.APP_Title + "> ");
+                    string str_Indent = "";
+                    for (int i = 0; i < int_Length; i++)
+                        str_Indent += " ";
 
                     using (var sr = new System.IO.StringReader(str_Command))
                     {
-                        int int_Chr = 0;
+                        int int_Count = 0;
                         while (sr.Peek() > -1)
                         {
-                            if (int_Chr == 0)
+                            if (int_Count == 0)
                                 p_str_CommandLog = class_Developer_LorviDor.APP_Title + "> " + sr.ReadLine();
                             else
-                                p_str_CommandLog = str_Header + sr.ReadLine();
-                            int_Chr++;
+                                p_str_CommandLog = str_Indent + sr.ReadLine();
+                            int_Count++;
                         }
                     }
                 }
