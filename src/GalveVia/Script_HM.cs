@@ -545,10 +545,10 @@ namespace GalveVia
                 do
                 {
                     //受信成功時の処理
-                    int int_fn = nws_Target.Read(byteA, 0, byteA.Length);
+                    int int_Read = nws_Target.Read(byteA, 0, byteA.Length);
                     // 0 means the server closed the connection before the reply was complete.
-                    if (int_fn == 0) throw new IOException("サーバーが応答の途中で接続を閉じました。");
-                    mStream.Write(byteA, 0, int_fn);
+                    if (int_Read == 0) throw new IOException("サーバーが応答の途中で接続を閉じました。");
+                    mStream.Write(byteA, 0, int_Read);
 
                     recv_Result = Enc.GetString(mStream.ToArray());
                     // Replies are decoded whole on every pass, so a multi-byte sequence split
@@ -678,13 +678,13 @@ namespace GalveVia
                     //添付ファイル
                     if (fils != null)
                     {
-                        string[] tmp = fils.Split('\t');
-                        for (int i = 0; i <= tmp.Length - 1; i++)
+                        string[] file_ary = fils.Split('\t');
+                        for (int i = 0; i <= file_ary.Length - 1; i++)
                         {
                             // Paths that do not exist are skipped without any error.
-                            if (tmp[i] != "") if (File.Exists(tmp[i]))
+                            if (file_ary[i] != "") if (File.Exists(file_ary[i]))
                                 {
-                                    Attachment at = new Attachment(tmp[i]);
+                                    Attachment at = new Attachment(file_ary[i]);
                                     at.NameEncoding = enc;
                                     Msg.Attachments.Add(at);
                                 }
@@ -796,14 +796,14 @@ namespace GalveVia
             while (nws_Target.DataAvailable)
             {
                 //受信開始
-                int bytes = nws_Target.Read(rcvBytes, 0, rcvBytes.Length);
+                int readCount = nws_Target.Read(rcvBytes, 0, rcvBytes.Length);
 
                 //受信したデータがあったら変換
-                if (bytes > 0)
+                if (readCount > 0)
                 {
                     // Shrinking the buffer makes GetString decode only the bytes received. It also
                     // caps every later Read in this call at that size.
-                    Array.Resize<byte>(ref rcvBytes, bytes);
+                    Array.Resize<byte>(ref rcvBytes, readCount);
                     returnstr = returnstr + Encoding.ASCII.GetString(rcvBytes);
                 }
             }
@@ -952,15 +952,15 @@ namespace GalveVia
                                 // Substring(4) drops "334 " and leaves the base64 challenge.
                                 // Convert.FromBase64String ignores the trailing CRLF that fn_Recv
                                 // appended.
-                                byte[] tmp = Convert.FromBase64String(lastServerResonse.Substring(4));
+                                byte[] challenge = Convert.FromBase64String(lastServerResonse.Substring(4));
 
                                 // CRAM-MD5 keys HMAC-MD5 with the password bytes (UTF-8 here) and
                                 // hashes the server challenge.
-                                var cr = new HMACMD5(System.Text.Encoding.UTF8.GetBytes(p_str_SMTP_Password));
-                                var hash = cr.ComputeHash(tmp);
+                                var hmac = new HMACMD5(System.Text.Encoding.UTF8.GetBytes(p_str_SMTP_Password));
+                                var hash = hmac.ComputeHash(challenge);
 
                                 // Clear releases the key material held by the HMAC instance.
-                                cr.Clear();
+                                hmac.Clear();
 
                                 // The reply is "account hexdigest" with lowercase hex.
                                 // BitConverter gives "A1-B2-…", which becomes "a1b2…".
@@ -1093,8 +1093,8 @@ namespace GalveVia
                     int int_Length = class_Standard_LorviDorFunction_Aggregate.LengthB(class_Developer_LorviDor.APP_Title + "> ");
                     // Continuation lines of a multi-line command are indented by the width of the
                     // prompt, so the log lines up under the first line.
-                    string str_Tmp = "";
-                    for (int int_I = 0; int_I < int_Length; int_I++) str_Tmp += " ";
+                    string str_Indent = "";
+                    for (int int_I = 0; int_I < int_Length; int_I++) str_Indent += " ";
 
                     #region LOGOUT
                     using (StringReader sReader = new StringReader(str_Command))
@@ -1103,7 +1103,7 @@ namespace GalveVia
                         while (sReader.Peek() > -1)
                         {
                             if (int_Count == 0) p_str_CommandLog = class_Developer_LorviDor.APP_Title + "> " + sReader.ReadLine();
-                            else                p_str_CommandLog = str_Tmp + sReader.ReadLine();
+                            else                p_str_CommandLog = str_Indent + sReader.ReadLine();
                             int_Count++;
                         }
                     }
