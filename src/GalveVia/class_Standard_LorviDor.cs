@@ -879,30 +879,30 @@ namespace GalveVia
                    // the serializer cannot fill an existing instance.
                    object objResult = serializer.Deserialize(IO_XML);
 
-                    foreach (PropertyInfo TypeA in this.GetType().GetProperties())
+                    foreach (PropertyInfo property in this.GetType().GetProperties())
                     {
-                        foreach (PropertyInfo DeserializedTypeA in objResult.GetType().GetProperties())
+                        foreach (PropertyInfo deserializedProperty in objResult.GetType().GetProperties())
                         {
 
                             // Every public property without XmlIgnore needs a setter, because each
                             // property of the deserialized copy is written back onto this instance
                             // by name; a read-only one throws here and ends in the catch below.
-                            if (TypeA.Name == DeserializedTypeA.Name && TypeA.GetCustomAttributes(typeof(System.Xml.Serialization.XmlIgnoreAttribute)).Count() == 0)
+                            if (property.Name == deserializedProperty.Name && property.GetCustomAttributes(typeof(System.Xml.Serialization.XmlIgnoreAttribute)).Count() == 0)
                             {
 
-                                if (TypeA.Name.IndexOf("txt_") == 0)
+                                if (property.Name.IndexOf("txt_") == 0)
                                 {
 
                                     // XML parsing turns line breaks into "\n", so text properties
                                     // get "\r\n" back before they are bound to multi-line text
                                     // boxes.
-                                    TypeA.SetValue(this, ToStr(DeserializedTypeA.GetValue(objResult)).Replace("\n", "\r\n"));
+                                    property.SetValue(this, ToStr(deserializedProperty.GetValue(objResult)).Replace("\n", "\r\n"));
 
                                 }
                                 else
                                 {
 
-                                    TypeA.SetValue(this, DeserializedTypeA.GetValue(objResult));
+                                    property.SetValue(this, deserializedProperty.GetValue(objResult));
 
                                 }
 
