@@ -522,8 +522,8 @@ namespace GalveVia
                                 break;
                             else if (p_int_ReceivedCode != 334)
                                 throw new class_SMTP_Exception(p_str_ReceivedMessage);
-                            string str = p_str_SMTP_Account + "\0" + p_str_SMTP_Account + "\0" + p_str_SMTP_Password;
-                            fn_Send_And_Recv(str_GetBase64String(str), true);
+                            string str_AuthData = p_str_SMTP_Account + "\0" + p_str_SMTP_Account + "\0" + p_str_SMTP_Password;
+                            fn_Send_And_Recv(str_GetBase64String(str_AuthData), true);
                             if (p_int_ReceivedCode != 235)
                                 throw new class_SMTP_Exception(p_str_ReceivedMessage);
                             break;
