@@ -33,7 +33,7 @@ namespace ValdaLor {
         public System.Data.DataTable dttb_t_Logs_User {
             get {
                 return this.dttb_t_Logs.AsEnumerable().Where(
-                            w => ((bool)(w.Field<bool>("user_can_watch")))).Select(
+                            w => w.Field<bool>("user_can_watch")).Select(
                             s => s).CopyToDataTable();
             }
         }
@@ -99,7 +99,7 @@ namespace ValdaLor {
         private int int_code_Count(int int_code) {
             return this.dttb_t_Logs.AsEnumerable().Where(
                         w => (((w.Field<int>("notification_type_code") == int_code) 
-                                    && ((bool)(w.Field<bool>("user_can_watch")))))).Count();
+                                    && w.Field<bool>("user_can_watch")))).Count();
         }
         
         /// <summary>
