@@ -43,15 +43,15 @@ namespace ValdaLor {
         /// 1234 becomes "CLSx1234". A code of five or more digits is written out in full and not
         /// truncated.
         /// </summary>
-        private string str_c(int c) {
-            return ("CLSx" + c.ToString("0000"));
+        private string str_DisplayCode(int int_code) {
+            return ("CLSx" + int_code.ToString("0000"));
         }
         
         /// <summary>
-        /// Reverses str_c by stripping the prefix and parsing the rest, so "CLSx0007" gives 7.
+        /// Reverses str_DisplayCode by stripping the prefix and parsing the rest, so "CLSx0007" gives 7.
         /// </summary>
-        private int int_c(string c) {
-            return class_Standard_LorviDorFunction_Aggregate.int_Parse(c.Replace("CLSx", ""));
+        private int int_DisplayCode(string str_code) {
+            return class_Standard_LorviDorFunction_Aggregate.int_Parse(str_code.Replace("CLSx", ""));
         }
         
         /// <summary>
@@ -205,7 +205,7 @@ namespace ValdaLor {
                         where r.Field<bool>("user_can_watch")
                         select dataTable.LoadDataRow(new object[] {
                                     r.Field<string>("notification_type_name"), 
-                                    str_c(r.Field<int>("notification_code")), 
+                                    str_DisplayCode(r.Field<int>("notification_code")), 
                                     r.Field<string>("notification_title"), 
                                     db1.Field<string>("notification_content")
                                 }, false)).ToList();
