@@ -197,17 +197,17 @@ namespace ValdaLor {
             // is read from the master row, not from the log row.
             if ((dttb_t_Logs.Rows.Count > 0)) {
                 // The rows are loaded into dataTable as the query runs, so an all-hidden log gives
-                // an empty table. An entry whose code is missing from the master leaves r null, and
+                // an empty table. An entry whose code is missing from the master leaves m_log null, and
                 // reading a field from it throws.
-                (from db1 in dttb_t_Logs.Select().OrderBy(r => r.Field<int>("notification_code"))
-                        join db2 in dttb_m_Log.AsEnumerable() on db1.Field<int>("notification_code") equals db2.Field<int>("notification_code") into j
-                        from r in j.DefaultIfEmpty()
-                        where r.Field<bool>("user_can_watch")
+                (from t_log in dttb_t_Logs.Select().OrderBy(r => r.Field<int>("notification_code"))
+                        join m_row in dttb_m_Log.AsEnumerable() on t_log.Field<int>("notification_code") equals m_row.Field<int>("notification_code") into m_rows
+                        from m_log in m_rows.DefaultIfEmpty()
+                        where m_log.Field<bool>("user_can_watch")
                         select dataTable.LoadDataRow(new object[] {
-                                    r.Field<string>("notification_type_name"), 
-                                    str_DisplayCode(r.Field<int>("notification_code")), 
-                                    r.Field<string>("notification_title"), 
-                                    db1.Field<string>("notification_content")
+                                    m_log.Field<string>("notification_type_name"), 
+                                    str_DisplayCode(m_log.Field<int>("notification_code")), 
+                                    m_log.Field<string>("notification_title"), 
+                                    t_log.Field<string>("notification_content")
                                 }, false)).ToList();
             }
             return dataTable;
