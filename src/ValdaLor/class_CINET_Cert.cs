@@ -256,11 +256,11 @@ namespace ValdaLor
 				cls_SQL_Cloud.p_str_SQL = @" and";
 				cls_SQL_Cloud.p_str_SQL = @"  cert_root_issuer = '" + str_SQL_Escape(str_issuer) + @"'";
 
-				DataTable dttb_gouketsu = cls_SQL_Cloud.dttb_SQL_Select();
+				DataTable dttb_RootGroup = cls_SQL_Cloud.dttb_SQL_Select();
 
-				if (dttb_gouketsu.Rows.Count == 1)
+				if (dttb_RootGroup.Rows.Count == 1)
 				{
-					int_root_group_code = (Int32)dttb_gouketsu.Rows[0][@"root_group_code"];
+					int_root_group_code = (Int32)dttb_RootGroup.Rows[0][@"root_group_code"];
 					// The collection is replaced here, so the imported certificate survives only
 					// through p_byteA_cert_pkcs7, which fn_AddCert appends last.
 					x509_cert = new X509Certificate2Collection();
@@ -307,10 +307,10 @@ namespace ValdaLor
 		/// </summary>
 		private void fn_AddCert(params object[] obj_Target)
 		{
-			foreach (object obje_Cert in obj_Target)
+			foreach (object obj_Cert in obj_Target)
 			{
 				X509Certificate2Collection x509_Cert_temp = new X509Certificate2Collection();
-				x509_Cert_temp.Import((byte[])obje_Cert);
+				x509_Cert_temp.Import((byte[])obj_Cert);
 				x509_cert.Add(x509_Cert_temp[0]);
 			}
 		}
