@@ -800,7 +800,7 @@ namespace ValdaLor
 					txt_Password.PasswordChar = '*';
 			}
 
-			private void btn_PW_mask_KeyDown(object sender, KeyEventArgs e)
+			private void txt_Password_KeyDown(object sender, KeyEventArgs e)
 			{
 				// This handler is wired to the password text box, so sender is that TextBox; Enter
 				// submits through the OK button.
@@ -843,7 +843,7 @@ namespace ValdaLor
 				this.txt_Password.PasswordChar = '*';
 				this.txt_Password.Size = new System.Drawing.Size(159, 19);
 				this.txt_Password.TabIndex = 1;
-				this.txt_Password.KeyDown += new KeyEventHandler(btn_PW_mask_KeyDown);
+				this.txt_Password.KeyDown += new KeyEventHandler(txt_Password_KeyDown);
 				// 
 				// btn_ok
 				// 
