@@ -44,7 +44,7 @@ namespace ValdaLor
             DataTable dttb_value = new DataTable();
 
             List<int> lis_ColumnNameLength = new List<int>();
-            foreach (string str_ColumnNamee in cls_list_str_ColumnName) lis_ColumnNameLength.Add(GalveVia.class_Standard_LorviDorFunction_Aggregate.LengthB(str_ColumnNamee));
+            foreach (string str_ColumnName in cls_list_str_ColumnName) lis_ColumnNameLength.Add(GalveVia.class_Standard_LorviDorFunction_Aggregate.LengthB(str_ColumnName));
             int int_Max_LengthB = lis_ColumnNameLength.Max();
 
             //テーブルのPKない場合バグるので ※ ログ用に使いたい気持ちもある…
@@ -91,21 +91,21 @@ namespace ValdaLor
             }
             else
             {
-                string strPhotograph;
+                string strSetColumn;
 
                 p_str_SQL = "update";
                 p_str_SQL = " " + str_TableName;
                 p_str_SQL = "set";
                 for (int i = 0; i < cls_list_str_ColumnName.Count; i++)
                 {
-                    strPhotograph = " " + cls_list_str_ColumnName[i] + " = ";
-                    if (cls_list_SqlDbType[i] != SqlDbType.Udt) strPhotograph = strPhotograph + "@" + i.ToString(strC_ParameterDigit);
-                    else strPhotograph = strPhotograph + cls_aryl_Value[i].ToString();
-                    if (i + 1 < cls_list_str_ColumnName.Count) strPhotograph = strPhotograph + ", ";
-                    else strPhotograph = strPhotograph + "  ";
-                    for (int hi = 0; hi < int_Max_LengthB - class_Standard_LorviDorFunction_Aggregate.LengthB(cls_list_str_ColumnName[i]); hi++) strPhotograph = strPhotograph + " ";
-                    if (cls_list_SqlDbType[i] != SqlDbType.Udt) p_str_SQL = strPhotograph + " --@" + i.ToString(strC_ParameterDigit) + " " + (cls_aryl_Value[i] == null ? "null" : cls_aryl_Value[i].ToString());
-                    else p_str_SQL = strPhotograph;
+                    strSetColumn = " " + cls_list_str_ColumnName[i] + " = ";
+                    if (cls_list_SqlDbType[i] != SqlDbType.Udt) strSetColumn = strSetColumn + "@" + i.ToString(strC_ParameterDigit);
+                    else strSetColumn = strSetColumn + cls_aryl_Value[i].ToString();
+                    if (i + 1 < cls_list_str_ColumnName.Count) strSetColumn = strSetColumn + ", ";
+                    else strSetColumn = strSetColumn + "  ";
+                    for (int hi = 0; hi < int_Max_LengthB - class_Standard_LorviDorFunction_Aggregate.LengthB(cls_list_str_ColumnName[i]); hi++) strSetColumn = strSetColumn + " ";
+                    if (cls_list_SqlDbType[i] != SqlDbType.Udt) p_str_SQL = strSetColumn + " --@" + i.ToString(strC_ParameterDigit) + " " + (cls_aryl_Value[i] == null ? "null" : cls_aryl_Value[i].ToString());
+                    else p_str_SQL = strSetColumn;
                 }
                 p_str_SQL = "output";
                 p_str_SQL = " deleted.*, inserted.* ";
@@ -400,13 +400,13 @@ namespace ValdaLor
             }
             else
             {
-                int len = dttb.Rows.Count == 1 ? 0 : 1;
+                int int_LastRow = dttb.Rows.Count == 1 ? 0 : 1;
                 CDL.dtt_First_created = GalveVia.class_Standard_LorviDorFunction_Aggregate.dtt_Parse(dttb.Rows[0]["created"]);
                 CDL.str_First_created = CDL.dtt_First_created.ToString("yyyy/M/d (ddd) H:mm");
                 CDL.str_First_updated_by = dttb.Rows[0]["updated_by"].ToString();
-                CDL.dtt_Last_created = GalveVia.class_Standard_LorviDorFunction_Aggregate.dtt_Parse(dttb.Rows[len]["created"]);
+                CDL.dtt_Last_created = GalveVia.class_Standard_LorviDorFunction_Aggregate.dtt_Parse(dttb.Rows[int_LastRow]["created"]);
                 CDL.str_Last_created = CDL.dtt_Last_created.ToString("yyyy/M/d (ddd) H:mm");
-                CDL.str_Last_updated_by = dttb.Rows[len]["updated_by"].ToString();
+                CDL.str_Last_updated_by = dttb.Rows[int_LastRow]["updated_by"].ToString();
             }
 
             return CDL;
