@@ -333,24 +333,24 @@ namespace ValdaLor
             /// These paths are under the desktop, not InstallPath, and the output folder is not
             /// created here.
             /// </summary>
-            private static string strC_LMIS(string str_Target)
+            private static string str_LMIS(string str_Target)
             { return class_Standard_LorviDorFunction_Aggregate.p_str_GetPath_DeskTop + @"LMIS出力\" + str_Target + ".csv"; }
 
             public static string Account
-            { get { return strC_LMIS("Account"); } }
+            { get { return str_LMIS("Account"); } }
             public static string Contact
-            { get { return strC_LMIS("Contact"); } }
+            { get { return str_LMIS("Contact"); } }
             public static string Event
-            { get { return strC_LMIS("Event"); } }
+            { get { return str_LMIS("Event"); } }
             public static string Incident
-            { get { return strC_LMIS("Incident"); } }
+            { get { return str_LMIS("Incident"); } }
             /// <summary>
             /// The file name is LmisUser.csv, not User.csv.
             /// </summary>
             public static string User
-            { get { return strC_LMIS("LmisUser"); } }
+            { get { return str_LMIS("LmisUser"); } }
             public static string Step2
-            { get { return strC_LMIS("Step2"); } }
+            { get { return str_LMIS("Step2"); } }
         }
         public class mdb
         {
