@@ -302,10 +302,10 @@ namespace ValdaLor
             if (str_err != null) return null;
             
             string str_Subject = lpCertID.ToString();
-            int int_SerialNumeber = str_Subject.IndexOf("#") + 1;
-            if (int_SerialNumeber == 0) return null;
+            int int_SerialNumber_Start = str_Subject.IndexOf("#") + 1;
+            if (int_SerialNumber_Start == 0) return null;
 
-            return str_Subject.Substring(int_SerialNumeber).Delete(":").ToUpper();
+            return str_Subject.Substring(int_SerialNumber_Start).Delete(":").ToUpper();
         }
 
 
@@ -321,33 +321,33 @@ namespace ValdaLor
             string str_err = string.Empty;
 
 
-            IntPtr ptr1;
-            IntPtr ptr2;
+            IntPtr ptr_TreeChain;
+            IntPtr ptr_CertID;
 
-            ptr1 = Marshal.AllocCoTaskMem(512);
-            ptr2 = Marshal.AllocCoTaskMem(512);
-            Action bg = () =>
+            ptr_TreeChain = Marshal.AllocCoTaskMem(512);
+            ptr_CertID = Marshal.AllocCoTaskMem(512);
+            Action fn_FreePointers = () =>
             {
-                Marshal.FreeCoTaskMem(ptr1);
-                Marshal.FreeCoTaskMem(ptr2);
+                Marshal.FreeCoTaskMem(ptr_TreeChain);
+                Marshal.FreeCoTaskMem(ptr_CertID);
             };
             using (error_Include error = new error_Include())
             {
-                str_err = error.RSMAIL_Execute(() => RSMailGetDefaultCert((int)_nCertArea, str_CompanyName, ref ptr1, ref ptr2, ref error.ptr));
+                str_err = error.RSMAIL_Execute(() => RSMailGetDefaultCert((int)_nCertArea, str_CompanyName, ref ptr_TreeChain, ref ptr_CertID, ref error.ptr));
             }
 
 
             if (str_err != null)
             {
                 class_Developer_LorviDor.DosFLDM("r:" + str_err);
-                bg();
+                fn_FreePointers();
                 return true;//ポインタが無いので削除の必要がない。
             }
             using (error_Include error = new error_Include())
             {
-                str_err = error.RSMAIL_Execute(() => RSMailRemoveCert((int)_nCertArea, str_CompanyName, ptr1, ptr2, ref error.ptr));
+                str_err = error.RSMAIL_Execute(() => RSMailRemoveCert((int)_nCertArea, str_CompanyName, ptr_TreeChain, ptr_CertID, ref error.ptr));
             }
-            bg();
+            fn_FreePointers();
             return str_err == null;
         }
 
