@@ -426,23 +426,19 @@ namespace ValdaLor
         /// <param name="O_Dir_3rdMailFilesPath">最後の￥はあってもなくても良いです。</param>
         public static string Create3rdMailFiles_From2ndMail(string I_File_2ndMailFilePath, string O_Dir_3rdMailFilesPath)
         {
-            var lpInFileTxet = I_File_2ndMailFilePath;
             string lpOutFolder = O_Dir_3rdMailFilesPath.str_EndBackSlash();
-            var lpAppend1 = EdiFile._3rdMailFile_MultiPert;
-            var lpOutCert = EdiFile._3rdMailFile_Signature;
-            var lpAppend2 = EdiFile._3rdMailFile_Attach;
 
-            StringBuilder lpInFile = new StringBuilder(lpInFileTxet);
+            StringBuilder lpInFile = new StringBuilder(I_File_2ndMailFilePath);
             IntPtr lpCertCompanyCode = Marshal.AllocCoTaskMem(13);
             IntPtr lpCertMailAddress = Marshal.AllocCoTaskMem(257);
             IntPtr lpSTDCompanyCode = Marshal.AllocCoTaskMem(13);
-            StringBuilder lpOutFolderCert1like = new StringBuilder(lpOutFolder + lpAppend1);
+            StringBuilder lpOutFolderCert1like = new StringBuilder(lpOutFolder + EdiFile._3rdMailFile_MultiPert);
             lpOutFolderCert1like.Append('\0');
-            lpOutFolderCert1like.Append(lpOutFolder + lpAppend2);
+            lpOutFolderCert1like.Append(lpOutFolder + EdiFile._3rdMailFile_Attach);
             lpOutFolderCert1like.Append('\0');
             lpOutFolderCert1like.Append('\0');
 
-            StringBuilder lpOutCert2like = new StringBuilder(lpOutFolder + lpOutCert);
+            StringBuilder lpOutCert2like = new StringBuilder(lpOutFolder + EdiFile._3rdMailFile_Signature);
 
             try
             {
