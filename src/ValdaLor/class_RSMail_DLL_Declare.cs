@@ -432,13 +432,13 @@ namespace ValdaLor
             IntPtr lpCertCompanyCode = Marshal.AllocCoTaskMem(13);
             IntPtr lpCertMailAddress = Marshal.AllocCoTaskMem(257);
             IntPtr lpSTDCompanyCode = Marshal.AllocCoTaskMem(13);
-            StringBuilder lpOutFolderCert1like = new StringBuilder(lpOutFolder + EdiFile._3rdMailFile_MultiPert);
-            lpOutFolderCert1like.Append('\0');
-            lpOutFolderCert1like.Append(lpOutFolder + EdiFile._3rdMailFile_Attach);
-            lpOutFolderCert1like.Append('\0');
-            lpOutFolderCert1like.Append('\0');
+            StringBuilder lpOutFiles = new StringBuilder(lpOutFolder + EdiFile._3rdMailFile_MultiPert);
+            lpOutFiles.Append('\0');
+            lpOutFiles.Append(lpOutFolder + EdiFile._3rdMailFile_Attach);
+            lpOutFiles.Append('\0');
+            lpOutFiles.Append('\0');
 
-            StringBuilder lpOutCert2like = new StringBuilder(lpOutFolder + EdiFile._3rdMailFile_Signature);
+            StringBuilder lpOutCertPath = new StringBuilder(lpOutFolder + EdiFile._3rdMailFile_Signature);
 
             try
             {
@@ -446,7 +446,7 @@ namespace ValdaLor
 
                 using (error_Include error = new error_Include())
                 {
-                    lpErrorInf = error.RSMAIL_Execute(() => RSMailVerifyFileOutCertForCompanyCode(lpInFile, Encoding.Default.GetBytes(lpOutFolderCert1like.ToString()), lpCertCompanyCode, lpCertMailAddress, lpSTDCompanyCode, lpOutCert2like, ref error.ptr), false);
+                    lpErrorInf = error.RSMAIL_Execute(() => RSMailVerifyFileOutCertForCompanyCode(lpInFile, Encoding.Default.GetBytes(lpOutFiles.ToString()), lpCertCompanyCode, lpCertMailAddress, lpSTDCompanyCode, lpOutCertPath, ref error.ptr), false);
 
                     if (class_Developer_LorviDor.bol_Debug)
                     {
