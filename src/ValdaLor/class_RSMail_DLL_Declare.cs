@@ -274,8 +274,7 @@ namespace ValdaLor
 
             using (error_Include error = new error_Include())
             {
-                string str_err = error.RSMAIL_Execute(() => RSMailImportPKCS12(lpPKCS12FileName, lpPKCS12PassPhrase, (int)nUserType.A, string.Empty, ref error.ptr));
-                return str_err;
+                return error.RSMAIL_Execute(() => RSMailImportPKCS12(lpPKCS12FileName, lpPKCS12PassPhrase, (int)nUserType.A, string.Empty, ref error.ptr));
             }
         }
 
@@ -413,8 +412,7 @@ namespace ValdaLor
         {
             using (error_Include error = new error_Include())
             {
-                var rint_Result = error.RSMAIL_Execute(() => RSMailDecryptFile(new StringBuilder(), int_RecvMailNo, new StringBuilder(O_File_2ndMailFilePath), ref error.ptr), false);
-                return rint_Result;
+                return error.RSMAIL_Execute(() => RSMailDecryptFile(new StringBuilder(), int_RecvMailNo, new StringBuilder(O_File_2ndMailFilePath), ref error.ptr), false);
             }
         }
 
