@@ -61,7 +61,6 @@ namespace ValdaLor
             {
                 string sql;
                 string strColumnWithEllipsis;
-                string strParameter;
 
                 p_str_SQL = "insert into";
                 p_str_SQL = " " + str_TableName;
@@ -86,8 +85,7 @@ namespace ValdaLor
                     if (cls_list_SqlDbType[i] != SqlDbType.Udt) strColumnWithEllipsis = strColumnWithEllipsis + " @" + i.ToString(strC_ParameterDigit) + ",";
                     else strColumnWithEllipsis = strColumnWithEllipsis + " " + cls_aryl_Value[i].ToString() + ",";
                 }
-                strParameter = class_Standard_LorviDorFunction_Aggregate.Right_Delete(strColumnWithEllipsis, 1) + " )";
-                p_str_SQL = strParameter;
+                p_str_SQL = class_Standard_LorviDorFunction_Aggregate.Right_Delete(strColumnWithEllipsis, 1) + " )";
             }
             else
             {
@@ -160,8 +158,7 @@ namespace ValdaLor
             p_str_SQL = " inserted.*";
             p_str_SQL = "values";
             p_str_SQL = " ( N'" + str_Escape(class_InformationGet.p_str_Get_UserName) + "', N'" + (str_where == null ? "insert" : "update") + "', N'" + str_Escape(str_TableName) + "' )";
-            DataTable dttb_DB_LOG = dttb_SQL_Select();
-            long lng_db_log_id = (long)dttb_DB_LOG.Rows[0]["db_log_id"];
+            long lng_db_log_id = (long)dttb_SQL_Select().Rows[0]["db_log_id"];
 
             cls_list_str_ColumnName.Clear();
             cls_aryl_Value.Clear();
