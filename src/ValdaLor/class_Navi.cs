@@ -219,8 +219,7 @@ namespace ValdaLor {
 			cls_SQL_Local.p_str_SQL = "where";
 			cls_SQL_Local.p_str_SQL = " 他社CD = '" + str_SQL_Escape(str_company_code ?? base.str_company_code) + "' ";
 			// A null count becomes -1, which returns false.
-			int i = cls_SQL_Local.SQL_Result_OneCell<int>() ?? -1;
-			return (i > 0);
+			return (cls_SQL_Local.SQL_Result_OneCell<int>() ?? -1) > 0;
 		}
 
 		public int int_tashaM_Save() {
