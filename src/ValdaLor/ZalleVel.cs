@@ -33,8 +33,7 @@ namespace ValdaLor {
         public System.Data.DataTable dttb_t_Logs_User {
             get {
                 return this.dttb_t_Logs.AsEnumerable().Where(
-                            w => w.Field<bool>("user_can_watch")).Select(
-                            s => s).CopyToDataTable();
+                            w => w.Field<bool>("user_can_watch")).CopyToDataTable();
             }
         }
         
@@ -108,8 +107,7 @@ namespace ValdaLor {
         /// </summary>
         public bool bol_Already(int int_code) {
             return this.dttb_t_Logs.AsEnumerable().Where(
-                        w => codeCompare(w, int_code)).Select(
-                        s => s).ToList().Count > 0;
+                        w => codeCompare(w, int_code)).ToList().Count > 0;
         }
         
         /// <summary>
@@ -122,8 +120,7 @@ namespace ValdaLor {
                 // CopyToDataTable throws when the code is not in the master. That exception is
                 // caught below, so an unknown code is skipped, not added.
                 DataRow m_log = this.dttb_m_Log.AsEnumerable().Where(
-                            w => codeCompare(w, int_code)).Select(
-                            s => s).CopyToDataTable().Rows[0];
+                            w => codeCompare(w, int_code)).CopyToDataTable().Rows[0];
                 // When the master forbids repeats, a code already in the log is dropped silently.
                 // Only the first occurrence keeps its arguments.
                 if ((!((bool)(m_log["redundancy"])) 
@@ -293,8 +290,7 @@ namespace ValdaLor {
                 // matters. If none are enabled, CopyToDataTable throws and the whole load stops
                 // before any table is touched.
                 list_dtts.Add(class_Standard_LorviDorFunction_Aggregate.dttb_CSV_To_Datatable(class_Path_And_Name.Csv.Step2, "m_step2", true).AsEnumerable().Where(
-                                w => (w.Field<string>("enabled") == "TRUE")).Select(
-                                s => s).CopyToDataTable());
+                                w => (w.Field<string>("enabled") == "TRUE")).CopyToDataTable());
                 // CopyToDataTable does not keep the source table name, so it is set again here.
                 // Later steps build SQL from TableName.
                 list_dtts[0].TableName = "m_step2";
