@@ -41,11 +41,11 @@ namespace GalveVia.forms
 
         private void frm_Dir_File_InfoGet_Load(object sender, EventArgs e)
         {
-            class_From_Control_DefaultSettings_instance.Control_Resize_SizeLocation_Change a = new
+            class_From_Control_DefaultSettings_instance.Control_Resize_SizeLocation_Change __Control_Resize_SizeLocation_Change = new
                 class_From_Control_DefaultSettings_instance.Control_Resize_SizeLocation_Change(this);
-            a.Add_L(chk_AllDirectories, 1D);
-            a.Add_W(txt_path, 1D);
-            a.Add_HW(txt_result, 1D);
+            __Control_Resize_SizeLocation_Change.Add_L(chk_AllDirectories, 1D);
+            __Control_Resize_SizeLocation_Change.Add_W(txt_path, 1D);
+            __Control_Resize_SizeLocation_Change.Add_HW(txt_result, 1D);
         }
 
         private void txt_result_KeyDown(object sender, KeyEventArgs e)
@@ -116,13 +116,13 @@ namespace GalveVia.forms
                     cls_int_Total = strA_FullPath.Count();
                     foreach (string str in strA_FullPath)
                     {
-                        FileInfo a = new FileInfo(str);
-                        FileVersionInfo b = FileVersionInfo.GetVersionInfo(str);
+                        FileInfo __FileInfo = new FileInfo(str);
+                        FileVersionInfo __FileVersionInfo = FileVersionInfo.GetVersionInfo(str);
                         string str_yyyyMdHHmmss = "yyyy/M/d HH:mm:ss";
                         // This is the path relative to the chosen folder. For path "C:\a" and file
                         // "C:\a\b\c.txt" it is "b\c.txt".
                         string str_FullPath_for_CutTop =
-                            a.FullName.Replace(path, "").TrimStart(Path.DirectorySeparatorChar);
+                            __FileInfo.FullName.Replace(path, "").TrimStart(Path.DirectorySeparatorChar);
                         // This is the first folder under the chosen one, e.g. "b" for "b\c.txt".
                         // It is empty for files directly in the chosen folder.
                         string str_Cut_CutTop_FirstName =
@@ -135,25 +135,25 @@ namespace GalveVia.forms
                         {
                             // The whole file is read as text, so the Length column counts characters
                             // after decoding, not bytes on disk.
-                            using (StreamReader a2 = new StreamReader(str))
+                            using (StreamReader __StreamReader = new StreamReader(str))
                             {
-                                str_All = a2.ReadToEnd();
+                                str_All = __StreamReader.ReadToEnd();
                             }
                             cls_strb.AppendLine(str_AddTab(
-                                a.FullName, a.FullName.Length, LengthB(a.FullName),
+                                __FileInfo.FullName, __FileInfo.FullName.Length, LengthB(__FileInfo.FullName),
                                 str_FullPath_for_CutTop,
                                 str_Cut_CutTop_FirstName,
-                                a.DirectoryName, new DirectoryInfo(a.DirectoryName).Name,
-                                a.Name, string.IsNullOrWhiteSpace(a.Extension) ?
-                                    a.Name : Path.GetFileNameWithoutExtension(a.Name),
-                                a.Extension,
-                                a.CreationTime.ToString(str_yyyyMdHHmmss),
-                                a.LastWriteTime.ToString(str_yyyyMdHHmmss),
+                                __FileInfo.DirectoryName, new DirectoryInfo(__FileInfo.DirectoryName).Name,
+                                __FileInfo.Name, string.IsNullOrWhiteSpace(__FileInfo.Extension) ?
+                                    __FileInfo.Name : Path.GetFileNameWithoutExtension(__FileInfo.Name),
+                                __FileInfo.Extension,
+                                __FileInfo.CreationTime.ToString(str_yyyyMdHHmmss),
+                                __FileInfo.LastWriteTime.ToString(str_yyyyMdHHmmss),
                                 str_All.Length.ToString("#,0"), LengthB(str_All).ToString("#,0"),
                                 int_CountCrLf(str_All),
-                                b.FileVersion, b.FileDescription, b.LegalCopyright, b.CompanyName,
-                                b.LegalTrademarks, Delete(b.Comments, new[] { "\r", "\n" }),
-                                b.ProductName, b.ProductVersion
+                                __FileVersionInfo.FileVersion, __FileVersionInfo.FileDescription, __FileVersionInfo.LegalCopyright, __FileVersionInfo.CompanyName,
+                                __FileVersionInfo.LegalTrademarks, Delete(__FileVersionInfo.Comments, new[] { "\r", "\n" }),
+                                __FileVersionInfo.ProductName, __FileVersionInfo.ProductVersion
                             ));
                         }
                         catch (Exception exp)
@@ -192,13 +192,13 @@ namespace GalveVia.forms
         /// </summary>
         private static string str_AddTab(params object[] content)
         {
-            StringBuilder a = new StringBuilder();
+            StringBuilder __StringBuilder = new StringBuilder();
             foreach (object str in content)
             {
-                a.Append(str);
-                a.Append('\t');
+                __StringBuilder.Append(str);
+                __StringBuilder.Append('\t');
             }
-            return Right_Delete(a.ToString(), 1);
+            return Right_Delete(__StringBuilder.ToString(), 1);
         }
 
 
@@ -210,10 +210,10 @@ namespace GalveVia.forms
         {
             try
             {
-                SearchOption a = bol_AllDirectories ?
+                SearchOption __SearchOption = bol_AllDirectories ?
                     SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
                 IEnumerable<string> strA = bol_Files ?
-                    Directory.EnumerateFiles(str_Target, "*", a) : Directory.EnumerateDirectories(str_Target, "*", a);
+                    Directory.EnumerateFiles(str_Target, "*", __SearchOption) : Directory.EnumerateDirectories(str_Target, "*", __SearchOption);
                 return strA.ToArray();
             }
             catch (Exception e)
