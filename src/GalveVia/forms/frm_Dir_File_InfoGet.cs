@@ -247,9 +247,7 @@ namespace GalveVia.forms
             {
                 IEnumerable<string> files = Directory.GetFiles(str_Target, "*.*", SearchOption.AllDirectories);
                 IEnumerable<long> sizes = files.Select(file => GetSize(file));
-                long[] sizes2 = sizes.ToArray();
-                long sum = sizes2.Sum();
-                return sum;
+                return sizes.ToArray().Sum();
             }
             catch (Exception e)
             {
