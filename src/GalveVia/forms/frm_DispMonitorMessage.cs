@@ -23,7 +23,7 @@ namespace GalveVia.forms
         private GalveVia_Controls.ColorPicker cmb_Colors;
         private Label label4;
         private CheckBox chk_TopMost;
-        private frm_DispMonitorMessage_Message f = new frm_DispMonitorMessage_Message();
+        private frm_DispMonitorMessage_Message cls_frm_Message = new frm_DispMonitorMessage_Message();
         private DataTable dttb_FontStyle = new DataTable("FontStyle");
         private Label label5;
         private ComboBox cmb_FontStyle;
@@ -36,13 +36,13 @@ namespace GalveVia.forms
         }
         private void frm_DispMonitorMessage_Load(object sender, EventArgs e)
         {
-            InstalledFontCollection a = new InstalledFontCollection();
+            InstalledFontCollection __InstalledFontCollection = new InstalledFontCollection();
             // Only families with a Regular style are offered. The size-8 Font is made just to read
             // its name and is disposed at once.
-            foreach (FontFamily b in a.Families)
-                if (b.IsStyleAvailable(FontStyle.Regular))
-                    using (Font c = new Font(b, 8))
-                        cmb_FontCollection.Items.Add(c.Name);
+            foreach (FontFamily __FontFamily in __InstalledFontCollection.Families)
+                if (__FontFamily.IsStyleAvailable(FontStyle.Regular))
+                    using (Font __Font = new Font(__FontFamily, 8))
+                        cmb_FontCollection.Items.Add(__Font.Name);
             // If this font is not installed, FindString returns -1 and the first font is selected
             // instead, so SetStyle never builds a font family from an empty name.
             cmb_FontCollection.SelectedIndex = Math.Max(0, cmb_FontCollection.FindString("メイリオ"));
@@ -55,11 +55,11 @@ namespace GalveVia.forms
             dttb_FontStyle.Columns.Add("Value", typeof(string));
             // Only the single FontStyle values are listed (Regular 0, Bold 1, Italic 2, Underline
             // 4, Strikeout 8), not their combinations.
-            foreach (int temp in Enum.GetValues(typeof(FontStyle)))
+            foreach (int int_FontStyle in Enum.GetValues(typeof(FontStyle)))
             {
                 DataRow dr = dttb_FontStyle.NewRow();
-                dr["Index"] = temp;
-                dr["Value"] = ((FontStyle)temp).ToString();
+                dr["Index"] = int_FontStyle;
+                dr["Value"] = ((FontStyle)int_FontStyle).ToString();
                 dttb_FontStyle.Rows.Add(dr);
             }
             cmb_FontStyle.DataSource = dttb_FontStyle;
@@ -70,9 +70,9 @@ namespace GalveVia.forms
             // Filling the combo boxes above raises their change events. bol_Shown stays false
             // until here, so those calls to SetStyle return early. Then one call applies all
             // settings.
-            f.Show();
+            cls_frm_Message.Show();
             // The message window goes with this settings window.
-            FormClosed += (ss, ee) => f.Close();
+            FormClosed += (ss, ee) => cls_frm_Message.Close();
             bol_Shown = true;
             SetStyle(null, null);
 
@@ -87,14 +87,14 @@ namespace GalveVia.forms
             int int_FontStyle = (int)((DataRowView)cmb_FontStyle.Items[cmb_FontStyle.SelectedIndex])["Index"];
 
             // Both are disposed after each call; the Region built from the path keeps its own copy.
-            using (GraphicsPath a = new GraphicsPath())
-            using (FontFamily b = new FontFamily(cmb_FontCollection.Text))
+            using (GraphicsPath __GraphicsPath = new GraphicsPath())
+            using (FontFamily __FontFamily = new FontFamily(cmb_FontCollection.Text))
             {
-                a.AddString(txt_DispMessage.Text, b, int_FontStyle,
+                __GraphicsPath.AddString(txt_DispMessage.Text, __FontFamily, int_FontStyle,
                     int_Parse(cmb_FontSize.Text), new Point(0, 0), StringFormat.GenericDefault);
 
                 // The outline of the text becomes the shape of the message window.
-                f.SetStyle(a, cmb_Colors.SelectedItem.Color, chk_TopMost.Checked);
+                cls_frm_Message.SetStyle(__GraphicsPath, cmb_Colors.SelectedItem.Color, chk_TopMost.Checked);
             }
 
         }
