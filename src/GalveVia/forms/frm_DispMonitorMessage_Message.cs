@@ -28,8 +28,8 @@ namespace GalveVia.forms
 
         private void frm_DispMonitorMessage_Message_Load(object sender, EventArgs e)
         {
-            ObjectMove_FormMove a = new ObjectMove_FormMove(this, false);
-            a.Add_All();
+            ObjectMove_FormMove __ObjectMove_FormMove = new ObjectMove_FormMove(this, false);
+            __ObjectMove_FormMove.Add_All();
 
             // The fixed large size leaves room for big text. Everything outside the glyph outline
             // is clipped by the Region.
