@@ -33,30 +33,30 @@ namespace GalveVia.forms
         }
         private void frm_StringLoopReplace_Load(object sender, System.EventArgs e)
         {
-            var x = new class_From_Control_DefaultSettings_instance.Control_Resize_SizeLocation_Change(this);
-            x.Add_TL(this.btn_Run, 0.5);
-            x.Add_TL(this.btn_Result_AfterToBefore, 0.5);
-            x.Add_L(this.pcb_Center, 0.5);
-            x.Add_H(this.pcb_Center, 1);
-            x.Add_T(this.lbl_Left, 0.5);
-            x.Add_T(this.lbl_Right, 0.5);
-            x.Add_T(this.chk_Direct_Replace, 0.5);
-            x.Add_L(this.lbl_Left, 0.25);
-            x.Add_L(this.lbl_Right, 0.75);
-            x.Add_L(this.chk_Direct_Replace, 0.75);
-            x.Add_HW(this.txt_Replace_Before, 0.5);
-            x.Add_HW(this.txt_Replace_After, 0.5);
-            x.Add_HW(this.txt_Result_Before, 0.5);
-            x.Add_HW(this.txt_Result_After, 0.5);
-            x.Add_L(this.txt_Result_Before, 0.5);
-            x.Add_L(this.lbl_Result_Before, 0.5);
-            x.Add_L(this.lbl_Result_Before_Clear, 0.5);
-            x.Add_T(this.txt_Replace_After, 0.5);
-            x.Add_T(this.lbl_Replace_After, 0.5);
-            x.Add_T(this.lbl_Replace_After_Clear, 0.5);
-            x.Add_TL(this.txt_Result_After, 0.5);
-            x.Add_TL(this.lbl_Result_After, 0.5);
-            x.Add_TL(this.lbl_Result_After_Clear, 0.5);
+            var __Control_Resize_SizeLocation_Change = new class_From_Control_DefaultSettings_instance.Control_Resize_SizeLocation_Change(this);
+            __Control_Resize_SizeLocation_Change.Add_TL(this.btn_Run, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_TL(this.btn_Result_AfterToBefore, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_L(this.pcb_Center, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_H(this.pcb_Center, 1);
+            __Control_Resize_SizeLocation_Change.Add_T(this.lbl_Left, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_T(this.lbl_Right, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_T(this.chk_Direct_Replace, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_L(this.lbl_Left, 0.25);
+            __Control_Resize_SizeLocation_Change.Add_L(this.lbl_Right, 0.75);
+            __Control_Resize_SizeLocation_Change.Add_L(this.chk_Direct_Replace, 0.75);
+            __Control_Resize_SizeLocation_Change.Add_HW(this.txt_Replace_Before, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_HW(this.txt_Replace_After, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_HW(this.txt_Result_Before, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_HW(this.txt_Result_After, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_L(this.txt_Result_Before, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_L(this.lbl_Result_Before, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_L(this.lbl_Result_Before_Clear, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_T(this.txt_Replace_After, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_T(this.lbl_Replace_After, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_T(this.lbl_Replace_After_Clear, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_TL(this.txt_Result_After, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_TL(this.lbl_Result_After, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_TL(this.lbl_Result_After_Clear, 0.5);
             this.MinimumSize = new System.Drawing.Size(566, 227);
         }
         private void txt_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
