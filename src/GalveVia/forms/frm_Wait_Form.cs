@@ -22,15 +22,15 @@ namespace GalveVia.forms
         }
         private void frm_Wait_Form_Load(object sender, System.EventArgs e)
         {
-            var x = new class_From_Control_DefaultSettings_instance.Control_Resize_SizeLocation_Change(this);
-            x.Add_TL(this.activityIndicator1, 0.5);
-            x.Add_TL(this.label1, 0.5);
+            var __Control_Resize_SizeLocation_Change = new class_From_Control_DefaultSettings_instance.Control_Resize_SizeLocation_Change(this);
+            __Control_Resize_SizeLocation_Change.Add_TL(this.activityIndicator1, 0.5);
+            __Control_Resize_SizeLocation_Change.Add_TL(this.label1, 0.5);
             var f_Monitor = new class_Monitor();
-            var ss = f_Monitor.sL_Monitor[0];
+            var o_Monitor_Largest = f_Monitor.sL_Monitor[0];
             // Keeps the monitor with the largest pixel area; on a tie the earlier one stays.
-            foreach (var item in f_Monitor.sL_Monitor) if (ss.int_Height * ss.int_Width < item.int_Height * item.int_Width) ss = item;
-            this.Width = ss.int_Width;
-            this.Height = ss.int_Height;
+            foreach (var item in f_Monitor.sL_Monitor) if (o_Monitor_Largest.int_Height * o_Monitor_Largest.int_Width < item.int_Height * item.int_Width) o_Monitor_Largest = item;
+            this.Width = o_Monitor_Largest.int_Width;
+            this.Height = o_Monitor_Largest.int_Height;
             this.Location = new Point(0, 0);
             // Each tick (every 100 ms by default) puts the form back on top and takes focus, so
             // other windows cannot stay over it.
