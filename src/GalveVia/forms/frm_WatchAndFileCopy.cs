@@ -16,7 +16,7 @@ namespace GalveVia.forms
     public partial class frm_WatchAndFileCopy : frm_BASE
     {
 
-        decimal d;
+        decimal dec_Count;
 
         /// <summary>遠隔監視</summary>
         FileSystemWatcher watcher = null;
@@ -54,7 +54,7 @@ namespace GalveVia.forms
             // The folder is given to the constructor, so an empty or missing folder throws before
             // the field is set and a later start is not refused.
             watcher = new FileSystemWatcher(txt_FromWatch.Text);
-            d = 0;
+            dec_Count = 0;
 
             // Ends in a backslash because file names are appended by plain string concatenation.
             str_ToPath = System.IO.Path.Combine(txt_To.Text, "frm_WatchAndFileCopy", System.DateTime.Now.ToString("yyyyMMddHHmmssfff")) + @"\";
@@ -63,7 +63,7 @@ namespace GalveVia.forms
 
             watcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.CreationTime;//監視する内容（LastAccess は除く：コピーのための読み取りにも反応し、コピーが止まらなくなる）
             watcher.Filter = "*.*";//全てのファイルを監視
-            // Handlers run on the form's thread, so d++ and the number read in copy are not shared
+            // Handlers run on the form's thread, so dec_Count++ and the number read in copy are not shared
             // across threads.
             watcher.SynchronizingObject = this;//フォームに通知
 
@@ -71,11 +71,11 @@ namespace GalveVia.forms
 
             //変更、作成、削除、名前の変更をしたときイベントを発生させる
             //(イベントハンドラの登録)
-            Action<object, dynamic> act_Copy = (ss, dd) =>
+            Action<object, dynamic> act_Copy = (ss, _FileSystemEventArgs) =>
             {
-                d++;
+                dec_Count++;
 
-                copy(dd.FullPath);
+                copy(_FileSystemEventArgs.FullPath);
 
             };
 
@@ -118,8 +118,8 @@ namespace GalveVia.forms
         public async void copy(string From)
         {
             // The number is read before the await, so each event keeps the number it started with,
-            // e.g. d = 7 gives "00007".
-            var str_No = d.ToString("00000");
+            // e.g. dec_Count = 7 gives "00007".
+            var str_No = dec_Count.ToString("00000");
 
             try
             {
@@ -134,22 +134,22 @@ namespace GalveVia.forms
                     var To = str_ToPath + str_No + "_" + System.IO.Path.GetFileName(From);
                     System.IO.File.Copy(From, To);
 
-                    byte[] byt_Xls_A;
+                    byte[] byt_File;
 
                     using (System.IO.FileStream fs = new System.IO.FileStream(
                         From,
                         System.IO.FileMode.Open,
                         System.IO.FileAccess.Read))
                     {
-                        byt_Xls_A = new byte[fs.Length];
-                        fs.Read(byt_Xls_A, 0, Convert.ToInt32(byt_Xls_A.Length));
+                        byt_File = new byte[fs.Length];
+                        fs.Read(byt_File, 0, Convert.ToInt32(byt_File.Length));
                     }
 
                     //byte型配列を書く
                     using (System.IO.FileStream fs = new FileStream(To, FileMode.Create, FileAccess.Write))
                     {
                         //書き込む
-                        fs.Write(byt_Xls_A, 0, byt_Xls_A.Length);
+                        fs.Write(byt_File, 0, byt_File.Length);
                     }
 
                 });
@@ -158,9 +158,9 @@ namespace GalveVia.forms
             {
                 // The error file uses the same number as the copy would have, e.g.
                 // "00007_×_a.txt".
-                var From_A = str_ToPath + str_No + "_×_" + System.IO.Path.GetFileName(From);
+                var To_Error = str_ToPath + str_No + "_×_" + System.IO.Path.GetFileName(From);
 
-                using (StreamWriter sw = new StreamWriter(From_A))
+                using (StreamWriter sw = new StreamWriter(To_Error))
                 {
                     sw.WriteLine(exc_Msg.Message);
                 }
