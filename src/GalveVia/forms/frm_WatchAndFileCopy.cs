@@ -142,7 +142,7 @@ namespace GalveVia.forms
                         System.IO.FileAccess.Read))
                     {
                         byt_File = new byte[fs.Length];
-                        fs.Read(byt_File, 0, Convert.ToInt32(byt_File.Length));
+                        fs.Read(byt_File, 0, byt_File.Length);
                     }
 
                     //byte型配列を書く
