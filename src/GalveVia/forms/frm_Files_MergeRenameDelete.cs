@@ -98,16 +98,16 @@ namespace GalveVia.forms
 
         private void fn_Merge_Main()
         {
-            foreach (var strl in cls_strL_Items)
+            foreach (var str_Item in cls_strL_Items)
             {
                 // Only the file name is kept, so same-named files from different subfolders or
                 // targets collide here.
-                var restPath = p_str_Path_Result + "\\" + Path.GetFileName(strl);
+                var restPath = p_str_Path_Result + "\\" + Path.GetFileName(str_Item);
 
                 if (File.Exists(restPath)) restPath = class_Standard_LorviDorFunction_Aggregate.str_Get_NotExistName_File(restPath, "_", 9999);
 
-                File.Copy(strl, restPath);
-                cls_bgw_Run.ReportProgress(0, strl + " -> " + restPath);
+                File.Copy(str_Item, restPath);
+                cls_bgw_Run.ReportProgress(0, str_Item + " -> " + restPath);
             }
         }
 
@@ -147,9 +147,9 @@ namespace GalveVia.forms
 
         private void fn_Rename_Main()
         {
-            foreach (var strl in cls_strL_Items)
+            foreach (var str_Item in cls_strL_Items)
             {
-                FileInfo fil = new FileInfo(strl);
+                FileInfo fil = new FileInfo(str_Item);
 
                 String strName_Extension = fil.Extension.ToLower();
 
@@ -160,8 +160,8 @@ namespace GalveVia.forms
 
                 if (File.Exists(restPath)) restPath = class_Standard_LorviDorFunction_Aggregate.str_Get_NotExistName_File(restPath, "_", 9999);
 
-                File.Copy(strl, restPath);
-                cls_bgw_Run.ReportProgress(0, strl + " -> " + restPath);
+                File.Copy(str_Item, restPath);
+                cls_bgw_Run.ReportProgress(0, str_Item + " -> " + restPath);
             }
         }
 
@@ -199,9 +199,9 @@ namespace GalveVia.forms
 
         private void fn_DeleteRedundant_Main()
         {
-            foreach (var strl in cls_strL_Items)
+            foreach (var str_Item in cls_strL_Items)
             {
-                var restPath = p_str_Path_Result + "\\" + Path.GetFileName(strl);
+                var restPath = p_str_Path_Result + "\\" + Path.GetFileName(str_Item);
 
                 if (File.Exists(restPath)) restPath = class_Standard_LorviDorFunction_Aggregate.str_Get_NotExistName_File(restPath, "_", 9999);
 
@@ -213,13 +213,13 @@ namespace GalveVia.forms
 
                 // The output folder is listed again for every item, so each file is compared with
                 // everything copied so far, including earlier .Redundant copies.
-                var strl0 = Directory.EnumerateFiles(p_str_Path_Result, "*.*", SearchOption.AllDirectories).ToList();
+                var strl_Result = Directory.EnumerateFiles(p_str_Path_Result, "*.*", SearchOption.AllDirectories).ToList();
 
                 // With an empty output folder there is nothing to compare, so the first file is
                 // copied under its own name.
-                if (strl0.Count == 0)
+                if (strl_Result.Count == 0)
                 {
-                    File.Copy(strl, restPath);
+                    File.Copy(str_Item, restPath);
                 }
                 else
                 {
@@ -227,20 +227,20 @@ namespace GalveVia.forms
                     // copy to the .Redundant path.
                     bool bol_Redundant = true;
 
-                    foreach (var strl2 in strl0)
+                    foreach (var str_Result in strl_Result)
                     {
-                        if (class_Standard_LorviDorFunction_Aggregate.FileCompare(strl, strl2))
+                        if (class_Standard_LorviDorFunction_Aggregate.FileCompare(str_Item, str_Result))
                         {
                             bol_Redundant = false;
                             break;
                         }
                     }
 
-                    if (bol_Redundant) File.Copy(strl, restPath);
-                    else File.Copy(strl, restPath = restPath_Redundant);
+                    if (bol_Redundant) File.Copy(str_Item, restPath);
+                    else File.Copy(str_Item, restPath = restPath_Redundant);
                 }
 
-                cls_bgw_Run.ReportProgress(0, strl + " -> " + restPath);
+                cls_bgw_Run.ReportProgress(0, str_Item + " -> " + restPath);
             }
         }
 
