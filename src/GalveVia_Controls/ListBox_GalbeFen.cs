@@ -360,14 +360,14 @@ namespace GalveVia_Controls
 
             //選択しているアイテムが存在するかどうかで
             //各メニューの有効/無効を判定します。
-            var ac = p_bol_SelectionItemExists;
+            var bol_Exists = p_bol_SelectionItemExists;
             
             // A missing entry disables Open, the File submenu, Clear from list and Properties
             // alike. Such an entry leaves the list only through Clear all or Clear missing.
-            this.tsm_Open.Enabled = ac;
-            this.tsm__file.Enabled = ac;
-            this.tsm_Clear_Selection.Enabled = ac ;            
-            this.tsm_Property.Enabled = ac;
+            this.tsm_Open.Enabled = bol_Exists;
+            this.tsm__file.Enabled = bol_Exists;
+            this.tsm_Clear_Selection.Enabled = bol_Exists ;            
+            this.tsm_Property.Enabled = bol_Exists;
             //リスト内にアイテムがあるかどうかで判定します
             this.tsm_Clear_All.Enabled = this.Items.Count != 0;            
             this.tsm_Clear_NotExists.Enabled = this.Items.Count != 0;
