@@ -850,7 +850,7 @@ namespace GalveVia_Controls
                         DataObject dragObj = new DataObject(DataFormats.FileDrop, dragStrArray);
                         // DoDragDrop blocks until the drag ends. It starts on the press itself,
                         // not after the pointer moves, and the returned effect is not used.
-                        DragDropEffects DDEffect = this.DoDragDrop(dragObj, DragDropEffects.Copy);
+                        this.DoDragDrop(dragObj, DragDropEffects.Copy);
                     }
 
                     // When Clicks is 2, the first press of the pair has already run the drag
