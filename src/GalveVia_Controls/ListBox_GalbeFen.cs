@@ -539,7 +539,7 @@ namespace GalveVia_Controls
                         }
                         catch(Exception ex)
                         {
-                            GalveVia.class_Developer_LorviDor.Console_Write(ex, (MethodBase)null);
+                            GalveVia.class_Developer_LorviDor.Console_Write(ex, null);
                             GalveVia.class_Standard_LorviDorFunction_Aggregate.MsgBox_E("デスクトップの既存ファイルに排他が掛かっています。" + "\r\n" + "上書きできませんでした。");
                             return;                            
                         }                        
@@ -572,7 +572,7 @@ namespace GalveVia_Controls
                         }
                         catch (Exception ex)
                         {
-                            GalveVia.class_Developer_LorviDor.Console_Write(ex, (MethodBase)null);
+                            GalveVia.class_Developer_LorviDor.Console_Write(ex, null);
                             GalveVia.class_Standard_LorviDorFunction_Aggregate.MsgBox_E("デスクトップの既存フォルダに排他が掛かっています。" + "\r\n" + "上書きできませんでした。");
                             return;
                         }                                               
@@ -622,7 +622,7 @@ namespace GalveVia_Controls
                 {
                     // Any exception from either copy ends up here. The success message shows only
                     // when the copy returns normally; otherwise the moved-aside item is put back.
-                    GalveVia.class_Developer_LorviDor.Console_Write("tsm_Copy_ItemToDesktop_Click", ex, (MethodBase)null);
+                    GalveVia.class_Developer_LorviDor.Console_Write("tsm_Copy_ItemToDesktop_Click", ex, null);
                     act_Restore();
                     GalveVia.class_Standard_LorviDorFunction_Aggregate.MsgBox_E("コピーに失敗しました。");                    
                 }
