@@ -40,14 +40,14 @@ namespace GalveVia.forms
             __DataRow["Value"] = str_Value;
             dttb_Encode.Rows.Add(__DataRow);
         }
-        private void dttbComboSet(ComboBox sender)
+        private void dttbComboSet(ComboBox cmb_Target)
         {
             for (int __int = 0; __int < dttb_Encode.Rows.Count; __int++)
-                sender.Items.Add(dttb_Encode.Rows[__int]["Value"]);
+                cmb_Target.Items.Add(dttb_Encode.Rows[__int]["Value"]);
             // Defaults to the first row (shift_jis). DropDownList blocks typed text, which would
             // leave the index at -1 and break the row lookup.
-            sender.SelectedIndex = 0;
-            sender.DropDownStyle = ComboBoxStyle.DropDownList;
+            cmb_Target.SelectedIndex = 0;
+            cmb_Target.DropDownStyle = ComboBoxStyle.DropDownList;
         }
         public frm_CS_Comment_DELETE()
         {
