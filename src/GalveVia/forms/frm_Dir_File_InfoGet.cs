@@ -193,9 +193,9 @@ namespace GalveVia.forms
         private static string str_AddTab(params object[] content)
         {
             StringBuilder __StringBuilder = new StringBuilder();
-            foreach (object str in content)
+            foreach (object obj_Value in content)
             {
-                __StringBuilder.Append(str);
+                __StringBuilder.Append(obj_Value);
                 __StringBuilder.Append('\t');
             }
             return Right_Delete(__StringBuilder.ToString(), 1);
