@@ -42,8 +42,8 @@ namespace ZalleVel {
 
     private void frm_FileRegEnv_DeleteRecovery_Load(object sender, EventArgs e) {
       class_From_Control_DefaultSettings.this_ESC_Close(this);
-      Control_Resize_SizeLocation_Change cls_Resize = new Control_Resize_SizeLocation_Change(this);
-      cls_Resize.Add_HW(this.txt_Result, 1);
+      Control_Resize_SizeLocation_Change __Control_Resize_SizeLocation_Change = new Control_Resize_SizeLocation_Change(this);
+      __Control_Resize_SizeLocation_Change.Add_HW(this.txt_Result, 1);
     }
 
     private void frm_FileRegEnv_DeleteRecovery_Shown(object sender, EventArgs e) {
