@@ -71,11 +71,11 @@ namespace GalveVia.forms
 
             //変更、作成、削除、名前の変更をしたときイベントを発生させる
             //(イベントハンドラの登録)
-            Action<object, dynamic> act_Copy = (ss, _FileSystemEventArgs) =>
+            Action<object, dynamic> act_Copy = (ss, ee) =>
             {
                 dec_Count++;
 
-                copy(_FileSystemEventArgs.FullPath);
+                copy(ee.FullPath);
 
             };
 
