@@ -293,7 +293,15 @@ namespace GalveVia
         /// </summary>
         public static long lng_GetDirectorySize(string str_Path)
         {
-            try { return Directory.GetFiles(str_Path, "*", System.IO.SearchOption.AllDirectories).Sum(s => File.Exists(s) ? new FileInfo(s).Length : 0); }
+            try
+            {
+                // A file gone between listing and measuring counts as 0.
+                return Directory.GetFiles(str_Path, "*", System.IO.SearchOption.AllDirectories).Sum(s =>
+                {
+                    try { return new FileInfo(s).Length; }
+                    catch (FileNotFoundException) { return 0L; }
+                });
+            }
             catch (Exception ex) { Console.WriteLine(ex.Message); return -1; }
         }
 

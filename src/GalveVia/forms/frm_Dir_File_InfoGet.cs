@@ -226,36 +226,6 @@ namespace GalveVia.forms
             => strA_GetFilesOrDirectories(str_Target, bol_AllDirectories, true);
         private static string[] strA_GetDirectories(string str_Target, bool bol_AllDirectories)
             => strA_GetFilesOrDirectories(str_Target, bol_AllDirectories, false);
-        /// <summary>
-        /// Sums the lengths of all files in the folder and its subfolders. A file gone between
-        /// listing and measuring counts as 0. It returns -1 if the folder cannot be listed.
-        /// </summary>
-        private static long lng_GetDirectorySize(string str_Target)
-        {
-            Func<string, long> GetSize = ((path) =>
-            {
-                try
-                {
-                    return new FileInfo(path).Length;
-                }
-                catch (FileNotFoundException)
-                {
-                    return 0;
-                }
-            });
-            try
-            {
-                IEnumerable<string> files = Directory.GetFiles(str_Target, "*.*", SearchOption.AllDirectories);
-                IEnumerable<long> sizes = files.Select(file => GetSize(file));
-                return sizes.ToArray().Sum();
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine(e.Message);
-                return -1;
-            }
-        }
-
         #region Windows フォーム デザイナで生成されたコード
 
         /// <summary>
